@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Elvezo
+{
+    /// <summary>
+    /// エフェクトユニットマネージャー.
+    /// </summary>
+    public class EffectUnitManager : SingletonBehaviorManager<EffectUnitManager>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using Elvezo;
+
+namespace Elvezo
+{
+	//////////////////////////////////////////////////////
+
+	public struct FieldEvent
+	{
+		public bool isBattle;
+		public bool isEncounter;
+	}
+}

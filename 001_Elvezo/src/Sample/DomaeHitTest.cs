@@ -1,0 +1,27 @@
+using UnityEngine;
+
+namespace Elvezo.Sample
+{
+	public class DomaeHitTest : MonoBehaviour {
+	
+		void Awake() {
+
+		}
+
+		void Start() {
+		}
+	
+		void Update() {
+
+			RaycastHit hit = new RaycastHit();
+
+				// Renderer.materials gives this renderer its own material copies, so the shared
+				// material is left untouched.
+				foreach (Material m in GetComponent<Renderer>().materials)
+				{
+					m.color = new Color(hit.textureCoord.x, hit.textureCoord.y, 1, 1);
+				}
+
+		}
+	}
+}//end namespace

@@ -1,0 +1,9 @@
+namespace Elvezo {
+	public enum UiEndingState {
+		/// <summary>
+		/// Auto is zero, so an unset value means Auto.
+		/// </summary>
+		Auto,
+		Button,
+	}
+}

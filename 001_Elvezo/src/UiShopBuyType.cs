@@ -1,0 +1,14 @@
+namespace Elvezo {
+	public enum UiShopBuyType {
+		/// <summary>
+		/// None is zero; append new members to keep existing numbers.
+		/// </summary>
+		None,
+		Item,
+		Weapon,
+		Accessories,
+		Intensify,
+		Cooking,
+	} 
+
+}
