@@ -1,6 +1,4 @@
 using System.Collections;
-using Effect;
-using Field;
 using UnityEngine;
 
 namespace Elvezo

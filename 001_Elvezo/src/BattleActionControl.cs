@@ -881,7 +881,7 @@ namespace Elvezo
 
 				var useTargetList = new List<BattleCharacter>();
 				useTargetList.Add(user);
-				target.SetUseSkillPlayer(useUserList, useTargetList, ref skillData, true, false, true);
+				target.SetUseSkillPlayer(useUserList, useTargetList, ref skillData, true, false, true, ELEMENT.NONE);
 			}
 		}
 

@@ -440,7 +440,7 @@ namespace Elvezo {
 			}
 
 			if( fieldCharacter != null ) {
-				fieldCharacter.EnableColliderFlag( BaseCharacter.COLLIDER_FLAG.BATTLE );
+				fieldCharacter.EnableColliderFlag( COLLIDER_FLAG.BATTLE );
 			}
 
 			// Clears the drop state so that SetDropFlag computes it again for this battle.
@@ -730,7 +730,7 @@ namespace Elvezo {
 			if( atParam.countTime >= charaParam.ActiveSpeed ) {
 				// Runs once on the frame the gauge first reaches ActiveSpeed. After that the
 				// ACTIVE flag routes the loop to ActiveUpdate instead.
-				PlayVoice( SoundManager.VoiceType.ACTION );
+				PlayVoice( SoundManager.VoiceType.VOICE_BEGIN_ACT );
 
 				// プレイヤー側行動場合
 				if( IsPlayer ) {
@@ -1437,7 +1437,7 @@ namespace Elvezo {
 				RemoveAllBuffDebuff();
 
 				// 5:死亡
-				PlayVoice( SoundManager.VoiceType.DEATH );
+				PlayVoice( SoundManager.VoiceType.VOICE_DEAD );
 
 				// 死亡したら保持しているパラメータはのこるが、戦闘不能になる
 				stateFlag &= ~CHARA_STATE_FLAG.LIVE;
@@ -1967,7 +1967,7 @@ namespace Elvezo {
 			OtherExtention.ClearOverrideState( animator, animOverrideCtrl, fieldCharacter );
 
 			if( fieldCharacter != null ) {
-				fieldCharacter.DisableColliderFlag( BaseCharacter.COLLIDER_FLAG.BATTLE );
+				fieldCharacter.DisableColliderFlag( COLLIDER_FLAG.BATTLE );
 			}
 		}
 
@@ -2155,7 +2155,7 @@ namespace Elvezo {
 		/// <summary>
 		/// 待機モーションのリセット
 		/// </summary>
-		public void ResetIdleMotion( bool countTurn, bool forceReset = false ) {
+		public void ResetIdleMotion( bool countTurn = true, bool forceReset = false ) {
 			// 強制リセット
 			if( forceReset ) {
 				lockIdleMotionTurn = 0;
@@ -2914,7 +2914,7 @@ namespace Elvezo {
 			// 追加SE
 			if( !buffInfo.seCueName.IsNullOrEmpty() ) {
 				if( fieldCharacter != null ) {
-					fieldCharacter.PlaySE( buffInfo.seCueName );
+					fieldCharacter.PlaySE( buffInfo.seCueName, null );
 				}
 			}
 
@@ -3143,7 +3143,7 @@ namespace Elvezo {
 			// 追加SE
 			if( !debuffInfo.seCueName.IsNullOrEmpty() ) {
 				if( fieldCharacter != null ) {
-					fieldCharacter.PlaySE( debuffInfo.seCueName );
+					fieldCharacter.PlaySE( debuffInfo.seCueName, null );
 				}
 			}
 
@@ -3814,7 +3814,7 @@ namespace Elvezo {
 					return;
 				}
 
-				PlayVoice( SoundManager.VoiceType.HIT_DAMAGE_1 );
+				PlayVoice( SoundManager.VoiceType.VOICE_DAMAGE );
 				analyzeParam.playedFirstHitDamageVoice = true;
 			}else{
 				// A single hit voices once per turn. 61% or more of MaxHp uses the heavy cry.
@@ -3825,10 +3825,10 @@ namespace Elvezo {
 				// 単発かまたは連撃の最後
 				// HPが6割以上ダメージを受けた場合はダメージ0　それいがいはダメージ1で固定
 				if( damageRatio >= 61.0f ) {
-					PlayVoice( SoundManager.VoiceType.HIT_DAMAGE_0 );
+					PlayVoice( SoundManager.VoiceType.VOICE_LARGE_DAMAGE );
 					
 				}else{
-					PlayVoice( SoundManager.VoiceType.HIT_DAMAGE_1 );
+					PlayVoice( SoundManager.VoiceType.VOICE_DAMAGE );
 				}
 				analyzeParam.playedFirstHitDamageVoice = true;
 			}
@@ -3854,9 +3854,9 @@ namespace Elvezo {
 				//ボイス判定
 				//ダメージ量から判定させる
 				if( damageRatio >= 61.0f ) {
-					PlayVoice( SoundManager.VoiceType.HIT_DAMAGE_0 );
+					PlayVoice( SoundManager.VoiceType.VOICE_LARGE_DAMAGE );
 				}else{
-					PlayVoice( SoundManager.VoiceType.HIT_DAMAGE_1 );
+					PlayVoice( SoundManager.VoiceType.VOICE_DAMAGE );
 				}
 			}
 		}

@@ -185,21 +185,21 @@ namespace Elvezo
                         // Each entry has three buff slots and three debuff slots, and all of them
                         // are checked. Any slot holding one of these four types is enough; the
                         // first match ends the search.
-                        if (manageParamList[i].buffType1 == (int)SkillParameter.BUFF_TYPE.B_ATTACK1 ||
-                            manageParamList[i].buffType2 == (int)SkillParameter.BUFF_TYPE.B_ATTACK1 ||
-                            manageParamList[i].buffType3 == (int)SkillParameter.BUFF_TYPE.B_ATTACK1 ||
+                        if (manageParamList[i].buffType1 == (int)BUFF_TYPE.REGIST_SELECT_ELEMENT ||
+                            manageParamList[i].buffType2 == (int)BUFF_TYPE.REGIST_SELECT_ELEMENT ||
+                            manageParamList[i].buffType3 == (int)BUFF_TYPE.REGIST_SELECT_ELEMENT ||
 
-                            manageParamList[i].buffType1 == (int)SkillParameter.BUFF_TYPE.B_MAGIC1 ||
-                            manageParamList[i].buffType2 == (int)SkillParameter.BUFF_TYPE.B_MAGIC1 ||
-                            manageParamList[i].buffType3 == (int)SkillParameter.BUFF_TYPE.B_MAGIC1 ||
+                            manageParamList[i].buffType1 == (int)BUFF_TYPE.SELECT_ELEMENT ||
+                            manageParamList[i].buffType2 == (int)BUFF_TYPE.SELECT_ELEMENT ||
+                            manageParamList[i].buffType3 == (int)BUFF_TYPE.SELECT_ELEMENT ||
 
-                            manageParamList[i].buffType1 == (int)SkillParameter.BUFF_TYPE.B_MAXHP ||
-                            manageParamList[i].buffType2 == (int)SkillParameter.BUFF_TYPE.B_MAXHP ||
-                            manageParamList[i].buffType3 == (int)SkillParameter.BUFF_TYPE.B_MAXHP ||
+                            manageParamList[i].buffType1 == (int)BUFF_TYPE.FORCE_SELECT_ELEMENT ||
+                            manageParamList[i].buffType2 == (int)BUFF_TYPE.FORCE_SELECT_ELEMENT ||
+                            manageParamList[i].buffType3 == (int)BUFF_TYPE.FORCE_SELECT_ELEMENT ||
 
-                            manageParamList[i].debuffType1 == (int)SkillParameter.DEBUFF_TYPE.M_NO_CHANT ||
-                            manageParamList[i].debuffType2 == (int)SkillParameter.DEBUFF_TYPE.M_NO_CHANT ||
-                            manageParamList[i].debuffType3 == (int)SkillParameter.DEBUFF_TYPE.M_NO_CHANT)
+                            manageParamList[i].debuffType1 == (int)DEBUFF_TYPE.REGIST_SELECT_ELEMENT_DONW ||
+                            manageParamList[i].debuffType2 == (int)DEBUFF_TYPE.REGIST_SELECT_ELEMENT_DONW ||
+                            manageParamList[i].debuffType3 == (int)DEBUFF_TYPE.REGIST_SELECT_ELEMENT_DONW)
                         {
                             return true;
                         }

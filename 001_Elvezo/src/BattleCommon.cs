@@ -1650,7 +1650,7 @@ namespace Elvezo
             {
                 for (int cnt = 0; cnt < powerManageList.Count; cnt++)
                 {
-                    if ((int)powerManageList[cnt].argument1 == (int)BattleCollisionData.POWER_MANAGE_TYPE.LINK_PARAM_RATIO) // リンクによる威力減少計算
+                    if ((int)powerManageList[cnt].argument1 == (int)BattleCollisionData.POWER_MANAGE_TYPE.POWER_RATIO) // リンクによる威力減少計算
                     {
                         float ratio = powerManageList[cnt].argument2;
                         collisionPower *= ratio / 100.0f;
@@ -2484,7 +2484,7 @@ namespace Elvezo
             }
 
             // 属性耐性を無視する特殊判定
-            bool ignoreElementRegist = (powerManageList.IsNullOrEmpty() ? false : powerManageList.FindIndex(x => (int)x.argument1 == (int)BattleCollisionData.POWER_MANAGE_TYPE.IGNORE_ELEMENT_REGIST) >= 0);
+            bool ignoreElementRegist = (powerManageList.IsNullOrEmpty() ? false : powerManageList.FindIndex(x => (int)x.argument1 == (int)BattleCollisionData.POWER_MANAGE_TYPE.IGNORE_ELEMENT_RESIST) >= 0);
 
             float ratio = 1;
             List<float> elementRatios = new List<float>();
@@ -3118,7 +3118,7 @@ namespace Elvezo
             {
                 GuiManager.BattleWindow.UpdateHp(target.battleCharaIndex, target.charaParam.Hp, target.charaParam.MaxHp);
             }
-            GuiManager.BattleWindow.ShowHudText(target.transformTarget, valueHp.ToString(), isCritical ? UiBattleWindow.HUD_TXT_TYPE.DAMAGE_CRITICAL : UiBattleWindow.HUD_TXT_TYPE.DAMAGE);
+            GuiManager.BattleWindow.ShowHudText(target.transformTarget, valueHp.ToString(), isCritical ? UiBattleWindow.HUD_TXT_TYPE.CRITICAL : UiBattleWindow.HUD_TXT_TYPE.DAMAGE_HP);
             if (target != user)
             {
                 for (int cnt = 0; cnt < userList.Count; cnt++)
@@ -3779,7 +3779,7 @@ namespace Elvezo
         public static int GetBuffDebuffNumMax()
         {
             // The display cap is 20 for Japanese and 15 for all other languages.
-            if (Common.GetLanguage() == LANG_TYPE.JA)
+            if (Common.GetLanguage() == LANGUAGE.JP)
             {
                 return 20;
             }

@@ -30,12 +30,12 @@ namespace Elvezo
 
 		// 発動者情報
 		private BattleActionSequence btlActSeq = null;
-		private BattleCollisionData colData = null;
+		private BattleCollisionData colData;
 		private BattleCharacter userBattleChara = null;
 		private BattleCharacter targetBattleChara = null;
 		private BattleCharacter orgUserChara = null; // 発動者のオリジナルキャラクタを格納
 		private int skillId = -1;
-		private SkillData skillData = null;
+		private SkillData skillData;
 
 		/// <summary>
 		/// A negative life in the collision data means the area never runs out of hits. Otherwise
@@ -1004,9 +1004,9 @@ namespace Elvezo
 
 			//
 			var powerManageList = GetNowPowerManageParamList();
-			// A power entry whose argument1 equals SET_BATTLE_STATE takes over targeting through
+			// A power entry whose argument1 equals TARGET_SELECT takes over targeting through
 			// its argument2. When none exists, the friendly-fire rules below apply instead.
-			int powerStateBadStatusPossibleParamIndex = (powerManageList.IsNullOrEmpty())? -1 : powerManageList.FindIndex(x => ((int)(x.argument1)) == (int)(BattleCollisionData.VALUE.SET_BATTLE_STATE));
+			int powerStateBadStatusPossibleParamIndex = (powerManageList.IsNullOrEmpty())? -1 : powerManageList.FindIndex(x => ((int)(x.argument1)) == (int)(BattleCollisionData.POWER_MANAGE_TYPE.TARGET_SELECT));
 
 			// ターゲットタイプ処理 ------------------------------
 			if(powerStateBadStatusPossibleParamIndex >= 0)
@@ -1357,7 +1357,7 @@ namespace Elvezo
 				// UseShieldHp returns the amount absorbed, and only the remainder reaches HP. A
 				// fully absorbed hit skips HpDamage and the combo.
 				int shieldHp = target.UseShieldHp(realDamage, damage.judge == Damage.JUDGE.ATK_PHYSIC);
-				GuiManager.BattleWindow.ShowHudText(target.transformTarget, shieldHp.ToString(), (damage.isCritical ? UiBattleWindow.HUD_TXT_TYPE.CRITICAL_SHIELD_DAMAGE : UiBattleWindow.HUD_TXT_TYPE.SHIELD_DAMAGE));
+				GuiManager.BattleWindow.ShowHudText(target.transformTarget, shieldHp.ToString(), (damage.isCritical ? UiBattleWindow.HUD_TXT_TYPE.CRITICAL : UiBattleWindow.HUD_TXT_TYPE.DAMAGE_HP));
 
 				// 実際のダメージを再計算
 				realDamage -= shieldHp;

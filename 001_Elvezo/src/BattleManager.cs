@@ -4,8 +4,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Parameter;
-using Elvezo.BattleActControlParameter;
 
 namespace Elvezo
 {

@@ -213,7 +213,7 @@ namespace Elvezo
                 }
 
                 // スキルが取得出来ないなら無視
-                SkillData k_skillData = null;
+                SkillData k_skillData;
                 if (ParameterManager.GetSkillData(enemySkillParameterList[k].enemyAIParameter.skillId, out k_skillData) == false)
                 {
                     continue;

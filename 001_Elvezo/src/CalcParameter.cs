@@ -157,10 +157,10 @@ namespace Elvezo
                         // Only collision events carry buff data. argument1 holds the collision ID
                         // as text, and an ID that does not parse or has no collision data is
                         // skipped.
-                        if ((EventMethodName)battleActionSequenceData.eventTimingList[i].methodList[j].methodName == EventMethodName.EVENT_METHOD_24_COLLISION)
+                        if ((BattleActionSequenceData.METHOD)battleActionSequenceData.eventTimingList[i].methodList[j].methodName == BattleActionSequenceData.METHOD.CREATE_COLLISION)
                         {
                             string sCollisionId = battleActionSequenceData.eventTimingList[i].methodList[j].argument1;
-                            BattleCollisionData collisionData = null;
+                            BattleCollisionData collisionData;
                             if (!ParameterManager.GetBattleCollisionData(Common.IntTryParse(sCollisionId), out collisionData))
                                 continue;
 
@@ -1650,10 +1650,10 @@ namespace Elvezo
                     {
                         for (int j = 0; j < battleActionSequenceData.eventTimingList[i].methodList.Count; j++)
                         {
-                            if ((EventMethodName)battleActionSequenceData.eventTimingList[i].methodList[j].methodName == EventMethodName.EVENT_METHOD_24_COLLISION)
+                            if ((BattleActionSequenceData.METHOD)battleActionSequenceData.eventTimingList[i].methodList[j].methodName == BattleActionSequenceData.METHOD.CREATE_COLLISION)
                             {
                                 string sCollisionId = battleActionSequenceData.eventTimingList[i].methodList[j].argument1;
-                                BattleCollisionData collisionData = null;
+                                BattleCollisionData collisionData;
                                 if (!ParameterManager.GetBattleCollisionData(Common.IntTryParse(sCollisionId), out collisionData))
                                     continue;
 
@@ -1697,10 +1697,10 @@ namespace Elvezo
                     {
                         for (int j = 0; j < battleActionSequenceData.eventTimingList[i].methodList.Count; j++)
                         {
-                            if ((EventMethodName)battleActionSequenceData.eventTimingList[i].methodList[j].methodName == EventMethodName.EVENT_METHOD_24_COLLISION)
+                            if ((BattleActionSequenceData.METHOD)battleActionSequenceData.eventTimingList[i].methodList[j].methodName == BattleActionSequenceData.METHOD.CREATE_COLLISION)
                             {
                                 string sCollisionId = battleActionSequenceData.eventTimingList[i].methodList[j].argument1;
-                                BattleCollisionData collisionData = null;
+                                BattleCollisionData collisionData;
                                 if (!ParameterManager.GetBattleCollisionData(Common.IntTryParse(sCollisionId), out collisionData))
                                     continue;
 

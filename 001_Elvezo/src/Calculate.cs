@@ -118,7 +118,7 @@ namespace Elvezo
 		public List<int> skillIdList;
 		public float shieldMaxHp;
 
-		public BuffInfo(BUFF_TYPE buffType, ref BuffDebuffGlobalData buffDebuffData, ELEMENT selectElement, int skillId = 0)
+		public BuffInfo(BUFF_TYPE buffType, ref BuffDebuffGlobalData buffDebuffData, ELEMENT selectElement = ELEMENT.NONE, int skillId = 0)
 		{
 			this.buffType = buffType;
 			ParameterManager.GetUIMessageData(buffDebuffData.msgId, out displayName);
@@ -220,7 +220,7 @@ namespace Elvezo
 		public int unavailableType5;
 		public List<int> skillIdList;
 
-		public DebuffInfo(DEBUFF_TYPE debuffType, ref BuffDebuffGlobalData buffDebuffData, ELEMENT selectElement, int skillId = 0)
+		public DebuffInfo(DEBUFF_TYPE debuffType, ref BuffDebuffGlobalData buffDebuffData, ELEMENT selectElement = ELEMENT.NONE, int skillId = 0)
 		{
 			this.debuffType = debuffType;
 			ParameterManager.GetUIMessageData(buffDebuffData.msgId, out displayName);
@@ -463,19 +463,19 @@ namespace Elvezo
 				// matching none of these keeps its original target.
 				if(this.useSkill.IsTargetPlayer)
 				{
-					this.useSkill.target = (short)SkillResource.TARGET_TYPE.REJOIN_PLAYER_ALL;
+					this.useSkill.target = (short)SkillData.TARGET.PLAYER_ALL;
 				}
 				else if(this.useSkill.IsTargetEnemy)
 				{
-					this.useSkill.target = (short)SkillResource.TARGET_TYPE.ENEMY_ALL;
+					this.useSkill.target = (short)SkillData.TARGET.ENEMY_ALL;
 				}
 				else if(this.useSkill.IsTargetDeadPlayer)
 				{
-					this.useSkill.target = (short)SkillResource.TARGET_TYPE.DEAD_PLAYER_ALL;
+					this.useSkill.target = (short)SkillData.TARGET.DEAD_PLAYER_ALL;
 				}
 				else if(this.useSkill.IsTargetLiveDeadPlayer)
 				{
-					this.useSkill.target = (short)SkillResource.TARGET_TYPE.LIVE_DEAD_PLAYER_ALL;
+					this.useSkill.target = (short)SkillData.TARGET.LIVE_DEAD_PLAYER_ALL;
 				}
 
 				// The id of the passed skill is stored only when it changed the item's effect;
@@ -969,6 +969,7 @@ namespace Elvezo
 
 		public enum TIMING
 		{
+			NONE = 0,
 			SKILL_START = 1,
 			COLLISION_START,
 			COLLISION_END,
@@ -1054,14 +1055,14 @@ namespace Elvezo
 				// The elements are copied out, changed and written back, which matters when these
 				// element types are structs.
 				BattleActionEventTiming tempEventTiming = eventTimingList[i];
-				tempEventTiming.eventTimingName = BattleActionEventTiming.EVENT_TIMING_NAME.NONE;
+				tempEventTiming.eventTimingName = (short)TIMING.NONE;
 
 				if (tempEventTiming.methodList.IsNullOrEmpty()) continue;
 
 				for (int j = 0; j < tempEventTiming.methodList.Count; ++j)
 				{
 					BattleActionMethod tempMethod = tempEventTiming.methodList[j];
-					tempMethod.methodName = BattleActionMethod.METHOD_NAME.NONE;
+					tempMethod.methodName = (short)METHOD.NONE;
 					tempMethod.argument1 = null;
 					tempMethod.argument2 = null;
 					tempMethod.argument3 = 0f;

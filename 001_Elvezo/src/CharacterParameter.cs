@@ -1999,7 +1999,7 @@ public class CharacterParameter
             return false;
         }
         SLOT_TYPE slotType = charaStatus.materia.materiaSlot[slot].slotType;
-        if (slotType == SLOT_TYPE.SLOT_TYPE_NULL)
+        if (slotType == SLOT_TYPE.SLOT_TYPE_NONE)
         {
             return false;
         }

@@ -573,14 +573,14 @@ namespace Elvezo
             {
                 // .abを確認する
 
-                bool result = ResourceManager.GetResource<GameObject>(effectName, (isResourceLoad, prebab) => goPrefab = prebab, loadCategory: ResourceManager.loadCategory.loadCategoryDynamic);
+                bool result = ResourceManager.GetResource<GameObject>(effectName, (isResourceLoad, prebab) => goPrefab = prebab, category: ResourceManager.loadCategory.loadCategoryDynamic);
                 // When the resource is not already loaded, it is loaded asynchronously here; the
                 // callback receives null if the prefab still cannot be found.
                 if (!result)
                 {
                     // .resを確認する
 
-                    yield return StartCoroutine(ResourceManager.LoadResource<GameObject>(effectName, (isResourceLoad, prebab) => goPrefab = prebab, loadCategory: ResourceManager.loadCategory.loadCategoryDynamic));
+                    yield return StartCoroutine(ResourceManager.LoadResource<GameObject>(effectName, (isResourceLoad, prebab) => goPrefab = prebab, category: ResourceManager.loadCategory.loadCategoryDynamic));
                 }
                 if (goPrefab == null)
                 {

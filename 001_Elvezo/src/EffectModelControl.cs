@@ -47,7 +47,7 @@ namespace Elvezo
         public float emitIntervalAddRandom = 0.0f;
         public int emitNum = 1;
         public float animationTime = 1.0f;
-        public RenderBillboard.Mode billboardMode = RenderBillboard.Mode.Off;
+        public RenderBillboard.Mode billboardMode = RenderBillboard.Mode.None;
         public bool loopFlag = true;
 
         // Random
@@ -138,7 +138,7 @@ namespace Elvezo
             MeshRenderer subRenderer = subObject.AddComponent<MeshRenderer>() as MeshRenderer;
             RenderUtil.CopyMeshRenderer(ref subRenderer, meshRenderer);
 
-            if(billboardMode != RenderBillboard.Mode.Off)
+            if(billboardMode != RenderBillboard.Mode.None)
             {
                 RenderBillboard subRenderBillboard = subObject.AddComponent<RenderBillboard>();
                 subRenderBillboard.mode = billboardMode;

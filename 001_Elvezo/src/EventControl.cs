@@ -2377,9 +2377,9 @@ namespace Elvezo
         /// </summary>
         public void GetInput(string key)
         {
-            // Keys that are not listed in InputName.names are ignored, so the script is not left
+            // Keys that are not listed in INPUT_CODE.names are ignored, so the script is not left
             // waiting for a key that can never be pressed.
-            int num = Array.IndexOf(InputName.names, key);
+            int num = Array.IndexOf(INPUT_CODE.names, key);
             if( num < 0 )
             {
                 return;

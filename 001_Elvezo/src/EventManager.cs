@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
-using Steamworks;
+using Steam;
 
 namespace Elvezo
 {
@@ -850,9 +850,9 @@ namespace Elvezo
         public static GLOBALFLAG GetGlovalInfo(uint index)
         {
             // This is the reverse of GetEventFlagIndex: it maps a position back to the enum
-            // member. An out-of-range index falls back to StartCutscene001.
+            // member. An out-of-range index falls back to the first member.
             int Count = 0;
-            GLOBALFLAG info = GLOBALFLAG.StartCutscene001;
+            GLOBALFLAG info = GLOBALFLAG.FLAG_01101_01;
             var values = Enum.GetValues(typeof(GLOBALFLAG));
 
             foreach (GLOBALFLAG type in values)
@@ -929,7 +929,7 @@ namespace Elvezo
                 {
                     Common.AddFieldMember(ParameterManager.CharacterParameter[i].CharaId);
                     yield return eventInstance.StartCoroutine(FieldPartyManager.UpdatePartyMember(eventInstance.playerTransform));
-                    yield return eventInstance.StartCoroutine(MainCameraControl.SetFloorCamera(0.5f));
+                    yield return eventInstance.StartCoroutine(MainCameraControl.SetFloorCamera(0.5f, CAMERA_MOVE_TYPE.LINEAR, Common.CAMERA_MOVE_NONE, Common.CAMERA_MOVE_NONE));
                     break;
                 }
             }
@@ -1051,7 +1051,7 @@ namespace Elvezo
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        public static BaseCharacter GetEventCharaFromID(int id, string uniqueId, TypeId typeId = TypeId.CHARA_ID)
+        public static BaseCharacter GetEventCharaFromID(int id, string uniqueId = null, TypeId typeId = TypeId.CHARA_ID)
         {
             List<BaseObject> objects = BaseObjectManager.GetList();
 

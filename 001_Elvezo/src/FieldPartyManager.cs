@@ -731,7 +731,7 @@ namespace Elvezo
 				if (state != MemberState.NOTIN) {
 					Common.AddPartyMember (id);
 					if (triger == EventTriger.TRIG_FLOOR_IN
-						&& state == MemberState.MEMBER
+						&& state == MemberState.FIXED
 						&& FieldPartyManager.IsPartyExistence(id) == false) {	// 味方にいない
 						var instance = FieldPartyManager.Instance;
 						instance.StartCoroutine( CreatePartyMember(id) );
@@ -741,7 +741,7 @@ namespace Elvezo
 				}
 				return;
 			}
-			if (state == MemberState.MEMBER) {
+			if (state == MemberState.FIXED) {
 				PartyIn (id, ref obj, state);
 			} else if (state == MemberState.POSSIBLE) {
 				PartyIn (id, ref obj, state);

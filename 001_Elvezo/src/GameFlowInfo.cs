@@ -1,6 +1,5 @@
 using UnityEngine;
 using Elvezo;
-using Strings;
 
 namespace Elvezo
 {

@@ -3021,7 +3021,7 @@ namespace Elvezo
 		/// システムメッセージウィンドウを開く
 		/// </summary>
 		/// <param name="str"></param>
-		public static void ShowSystemMessageWindow(int speedType, string str, int _seId, BalloonPosition position = BalloonPosition.CENTER)
+		public static void ShowSystemMessageWindow(int speedType, string str, int _seId = 0, BalloonPosition position = BalloonPosition.CENTER)
 		{
             GuiManager self = SingletonMonoBehaviour<GuiManager>.Instance;
 			if (speedType == 0)

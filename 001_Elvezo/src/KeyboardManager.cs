@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Steamworks;
-using Futuristic;
+using Steam;
 
 namespace Elvezo
 {

@@ -9,18 +9,6 @@ using System.Runtime.InteropServices;
 
 namespace Elvezo
 {
-	using TmpMessageData = MessageParameters.TmpMessageData;
-	using MessageData = ParameterData.MessageData;
-	using MarshalItem = ItemParameters.MarshalItem;
-	using MarshalWeaponItem = ItemParameters.MarshalWeaponItem;
-	using MarshalAccessoryItem = ItemParameters.MarshalAccessoryItem;
-	using MarshalMateria = ItemParameters.MarshalMateria;
-	using MarshalIntensifyItem = ItemParameters.MarshalIntensifyItem;
-	using MarshalSkillData = ParameterData.MarshalSkillData;
-	using MarshalShopAssetData = ParameterData.MarshalShopAssetData;
-	using MarshalSellItemData = ParameterData.MarshalSellItemData;
-	using MarshalExchangeItemData = ParameterData.MarshalExchangeItemData;
-	using MarshalSublimationData = ParameterData.MarshalSublimationData;
 	public class ParameterManager : SingletonMonoBehaviour<ParameterManager>
 	{
 		LANGUAGE language = LANGUAGE.EN;
@@ -2208,14 +2196,14 @@ namespace Elvezo
 
 					for (int k = 0; k < dataNum; ++k)
 					{
-						// The file order matches SHOP_TYPE, so index i is cast directly. MAGIC
+						// The file order matches SHOP_TYPE, so index i is cast directly. KINGDOM_MAGIC
 						// shops store exchange records, and every other type stores plain sell
 						// records.
 						SHOP_TYPE shopType = (SHOP_TYPE)i;
 
 						switch (shopType)
 						{
-							case SHOP_TYPE.MAGIC:
+							case SHOP_TYPE.KINGDOM_MAGIC:
 								{
 									MarshalExchangeItemData marshalExchangeItemData = new MarshalExchangeItemData();
 
@@ -3494,7 +3482,7 @@ namespace Elvezo
 					// its slot type. If none fits, the item is still added but not equipped.
 					for (int i = 0; i < 12; i++)
 					{
-						if (materia.materiaSlot[i].slotType != MATERIA_SLOT_TYPE.NO_SLOT &&
+						if (materia.materiaSlot[i].slotType != SLOT_TYPE.SLOT_TYPE_NONE &&
 							materia.materiaSlot[i].uniqueItemID == 0 &&
 							materia.materiaSlot[i].IsEquip(itemData.param.slotType) == true)
 						{

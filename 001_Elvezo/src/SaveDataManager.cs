@@ -946,7 +946,7 @@ namespace Elvezo
 					continue;
 				}
 					
-				SkillData skillData = null;
+				SkillData skillData;
 				// Coop entries with no skill data stay locked.
 				if ( !ParameterManager.GetSkillData( coopParamList[ii].id, out skillData ) )
 				{
@@ -2731,8 +2731,8 @@ namespace Elvezo
 				{
 					if ( ( ins.debuff[ii] & ( 1 << jj ) ) != 0 )
 					{
-						BuffDebuffGlobalData data = ParameterManager.GetDebuffData( (DEBUFF_TYPE)jj );
-						DebuffInfo debuff = new DebuffInfo( (DEBUFF_TYPE)jj, ref data, ELEMENT.NONE, 0 );
+						BuffDebuffGlobalData debuffData = ParameterManager.GetDebuffData( (DEBUFF_TYPE)jj );
+						DebuffInfo debuff = new DebuffInfo( (DEBUFF_TYPE)jj, ref debuffData, ELEMENT.NONE, 0 );
 						characterParamList[ii].AddDebuff( debuff );
 					}
 				}

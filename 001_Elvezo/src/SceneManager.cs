@@ -42,7 +42,7 @@ namespace Elvezo
 		/// <summary>
 		/// 次のマップ情報
 		/// </summary>
-		private NextFloorDataInfo nextFloorInfo = null;
+		private NextFloorDataInfo nextFloorInfo;
 
 		/// <summary>
 		/// プレイヤーの座標

@@ -128,12 +128,12 @@ namespace Elvezo
                 {
                     //  シェーダー番号取得
                     bool    commonFlag  = false;
-                    // A renderer counts toward the scene bounds if any of its materials is a
-                    // FieldModel; Ground materials only set the height floor.
+                    // A renderer counts toward the scene bounds if any of its materials receives
+                    // real-time shadows; Ground materials only set the height floor.
                     foreach( var mtl in renderers[j].materials )
                     {
                         //  一般オブジェシェーダ有効判定
-                        if( ShaderDefine.IsEnabled( mtl, ShaderDefine.Category.Common, (ulong)ShaderDefine.Common.FieldModel ) )
+                        if( ShaderDefine.IsEnabled( mtl, ShaderDefine.Category.Common, (ulong)ShaderDefine.Common.RealTimeShadowRecieve ) )
                         {
                             commonFlag  = true;
                         }
@@ -157,7 +157,7 @@ namespace Elvezo
                     
                     if( !sceneBoundsEnable )
                     {
-                        // The first FieldModel renderer seeds the bounds, so the origin is never
+                        // The first shadow-receiving renderer seeds the bounds, so the origin is never
                         // pulled in.
                         sceneBounds         = new Bounds( renderers[j].bounds.center, Vector3.zero );
                         sceneBoundsEnable   = true;

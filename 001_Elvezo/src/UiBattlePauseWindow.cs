@@ -55,7 +55,7 @@ namespace Elvezo
         /// </summary>
         private UiBattlePauseBuffDebuffList GetPauseBuffDebuffList()
         {
-            if (Common.GetLanguage() == SystemLanguage.Japanese)
+            if (Common.GetLanguage() == LANGUAGE.JP)
             {
                 return uiBuffDebuffList;
             }
@@ -398,7 +398,7 @@ namespace Elvezo
 
             createdUiObj = null;
 
-            if (Common.GetLanguage() == SystemLanguage.Japanese)
+            if (Common.GetLanguage() == LANGUAGE.JP)
             {
                 yield return GameManager.StartIE(CreateUiObjFromResCoroutine("ui_btlpause_0001", parentName, null, true, UI_ROOT_TYPE.BACK));
             }
@@ -409,7 +409,7 @@ namespace Elvezo
 
             if (createdUiObj == null) yield break;
 
-            if (Common.GetLanguage() == SystemLanguage.Japanese)
+            if (Common.GetLanguage() == LANGUAGE.JP)
             {
                 uiBuffDebuffList = createdUiObj.gameObject.GetComponent<UiBattlePauseBuffDebuffList>();
             }

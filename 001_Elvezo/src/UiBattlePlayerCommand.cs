@@ -206,7 +206,7 @@ namespace Elvezo
                     if (target.charaParam.commandSkillList[i].isCoop)
                     {
                         SkillData skillData;
-                        if (ParameterManager.GetSkillData(target.charaParam.commandSkillList[i].skillId, out skillData) && BattleCommon.IsAvailableSkill(target, skillData.id))
+                        if (ParameterManager.GetSkillData(target.charaParam.commandSkillList[i].skillId, out skillData) && BattleCommon.IsAvailableSkill(target, skillData.id, false))
                         {
                             isCoop = true;
                             break;

@@ -36,7 +36,7 @@ namespace Elvezo
             {
                 // Checked every frame so the grey-out follows the user's current state without a
                 // refresh.
-                if (BattleCommon.IsAvailableSkill(skillUser, skillData.id))
+                if (BattleCommon.IsAvailableSkill(skillUser, skillData.id, false))
                 {
                     this.textName.color = this.orgColorName.Value;
                 }
@@ -79,7 +79,7 @@ namespace Elvezo
 
             if (selected)
             {
-                this.selectable.Select();
+                this.GetComponent<Selectable>().Select();
             }
         }
 

@@ -413,7 +413,7 @@ namespace Elvezo
             if (this.listType != LIST_TYPE.GET_ITEM)
             {
                 // 記憶がオフの場合
-                if ((SaveDataManager.GetCursorMemoryType() == UiCursorMemoryType.Off) || 
+                if ((SaveDataManager.GetCursorMemoryType() == UiCursorMemoryType.None) || 
                     (SaveDataManager.GetCursorMemoryType() == UiCursorMemoryType.Command))
                 {
                     SetCursorPosOnScrollList(0, 0);
@@ -485,7 +485,7 @@ namespace Elvezo
                 }
 
                 // 通常攻撃または武器スキルならスキップ
-                if (skillData.IsNormalAttack || skillData.usedPlace == (int)SKILL_USED_PLACE.WEAPON)
+                if (skillData.IsNormalAttack || skillData.usedPlace == (int)SkillData.PLACE.WEAPON)
                 {
                     continue;
                 }

@@ -933,7 +933,7 @@ namespace Elvezo {
 		/// <summary>
 		/// 所持リソースとコストUIの表示
 		/// </summary>
-		public void ShowNeedRes( ref SkillData skill, bool enableAnimation ) {
+		public void ShowNeedRes( ref SkillData skill, bool enableAnimation = true ) {
 			uiBattleNeedRes.SetResources( ref skill );
 			uiBattleNeedRes.SetActive( true, enableAnimation );
 		}
@@ -941,7 +941,7 @@ namespace Elvezo {
 		/// <summary>
 		/// 所持リソースとコストUIの非表示
 		/// </summary>
-		public void HideNeedRes( bool enableAnimation ) {
+		public void HideNeedRes( bool enableAnimation = true ) {
 			uiBattleNeedRes.SetActive( false, enableAnimation );
 		}
 

@@ -465,7 +465,7 @@ namespace Elvezo
 
             // The volumes are applied right away so that after a reset to defaults the sound
             // already matches the sliders.
-            GameSound.SoundManager.UpdateVolume();
+            SoundManager.UpdateVolume();
 
             for (int i = 0; i < choices.Length; i += 1)
             {
@@ -534,7 +534,7 @@ namespace Elvezo
 
             SaveDataManager.SetPlayerVoice(choices[6].buttonIndex == 0 ? false : true);
 
-            GameSound.SoundManager.UpdateVolume();
+            SoundManager.UpdateVolume();
         }
 
         public void SetTitle(string _str)

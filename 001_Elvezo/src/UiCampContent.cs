@@ -100,7 +100,7 @@ namespace Elvezo
 		//! プライベートメンバ
 		//=====================================================================
 		ItemData		currentItemData = null;
-		SkillData		currentSkillData = null;
+		SkillData		currentSkillData;
 
 		int				buttonIndex = 0;
 		int				currentItemId = 0;
@@ -118,7 +118,7 @@ namespace Elvezo
 		int materiaUniqueId = 0;
 		SLOT_TYPE materiaSlotType = SLOT_TYPE.SLOT_TYPE_NONE;
 
-		ExchangeItemData exchangeItem = null;
+		ExchangeItemData exchangeItem;
 
 		UiResultWindow resultWindow = null;
 		BattleResultData.SublimationData currentSublimationData = new BattleResultData.SublimationData();
@@ -2001,11 +2001,11 @@ namespace Elvezo
 
 			if( !_isContentSelect )
 			{
-				// While the special shop is in any state other than Normal, a blocked row stays
+				// While the special shop is in any state other than selectMaterial, a blocked row stays
 				// silent.
 				if( CampType.Shop_Special == type )
 					if (shopSpecialWindow != null)
-						if( UiShopSpecialWindow.ShopSpecialState.Normal != shopSpecialWindow.SpecialState )
+						if( UiShopSpecialWindow.ShopSpecialState.selectMaterial != shopSpecialWindow.SpecialState )
 							return;
 
 				if (isMaxItem)
@@ -2133,7 +2133,7 @@ namespace Elvezo
 				case CampType.Shop_Special:
 					if( shopSpecialWindow != null )
 					{
-						if( shopSpecialWindow.SpecialState != UiShopSpecialWindow.ShopSpecialState.Normal 
+						if( shopSpecialWindow.SpecialState != UiShopSpecialWindow.ShopSpecialState.selectMaterial 
 						  &&shopSpecialWindow.SpecialState != UiShopSpecialWindow.ShopSpecialState.confirmationMaterial )
 							return;
 

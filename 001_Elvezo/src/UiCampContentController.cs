@@ -1611,7 +1611,7 @@ namespace Elvezo
         public void SetLargeStory(UiStoryCategory _category, bool _isUpdate = true)
         {
             currentStoryType = _category;
-            if (currentStoryType == UiStoryCategory.NONE)
+            if (currentStoryType == UiStoryCategory.None)
             {
                 return;
             }
@@ -1635,7 +1635,7 @@ namespace Elvezo
         public void SetSmallStory(UiStoryCategory _category, int _largeIndex)
         {
             currentStoryType = _category;
-            if (currentStoryType == UiStoryCategory.NONE)
+            if (currentStoryType == UiStoryCategory.None)
             {
                 return;
             }

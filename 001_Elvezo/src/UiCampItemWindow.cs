@@ -193,7 +193,7 @@ namespace Elvezo
             if (data.IsCooking)
             {
                 Common.EatCooking(data.param.id);
-                GameSound.SoundManager.PlaySEWithSheet("SE_SYSTEM", 207);
+                SoundManager.PlaySEWithSheet("SE_SYSTEM", 207);
 
                 ItemManager.RemoveHaveItem(data.param.id, 1);
                 var num = ItemManager.GetHaveItemNum(data.param.id);

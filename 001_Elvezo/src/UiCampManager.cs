@@ -967,9 +967,9 @@ namespace Elvezo
 					if (BattleCommon.IsDebuffHealCollision(manageParam.valueType)) {
 						continue;
 					}
-					if (manageParam.buffType1 == BUFFTYPE.ALL_DEBUFF_HEAL
-						|| manageParam.buffType2 == BUFFTYPE.ALL_DEBUFF_HEAL
-						|| manageParam.buffType3 == BUFFTYPE.ALL_DEBUFF_HEAL) {
+					if (manageParam.buffType1 == (int)BUFF_TYPE.DEBUFF_CLEAR
+						|| manageParam.buffType2 == (int)BUFF_TYPE.DEBUFF_CLEAR
+						|| manageParam.buffType3 == (int)BUFF_TYPE.DEBUFF_CLEAR) {
 						return true;
 					}
 				}

@@ -75,7 +75,7 @@ namespace Elvezo
 
             base.Update();
 
-            if (InputManager.GetButtonDown(Crs.CROSS))
+            if (InputManager.GetButtonDown(INPUT_CODE.Cross))
             {
                 OnPressCross();
             }

@@ -240,7 +240,7 @@ namespace Elvezo
             if (!contentController.IsSelectContent)
             {
                 // 実行が許可されていないならはじく
-                UiCampManager.PlayCampSE(UiCampManager.SE_ENUM.CANCEL);
+                UiCampManager.PlayCampSE(CampSEPlayer.CAMP_SE.CANCEL001);
                 return false;
             }
             SkillData skillData = contentController.CurrentSkillData;
@@ -277,7 +277,7 @@ namespace Elvezo
         void PressCross()
         {
             UiCampManager.IsUpdate = true;
-            UiCampManager.PlayCampSE(UiCampManager.SE_ENUM.CANCEL);
+            UiCampManager.PlayCampSE(CampSEPlayer.CAMP_SE.CANCEL001);
             if (contentController != null)
             {
                 contentController.Restart();

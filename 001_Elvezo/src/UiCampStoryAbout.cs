@@ -1122,7 +1122,7 @@ namespace Elvezo
 						}
 						if (shop_material)
 						{
-							ShopData shop_data = null;
+							ShopData shop_data;
 							ParameterManager.GetShopData(shopData.id,out shop_data);
 							// Finds the exchange entry that sells this item and stops at the first
 							// match.

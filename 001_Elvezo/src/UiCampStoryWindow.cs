@@ -353,7 +353,7 @@ namespace Elvezo
         /// </summary>
         private IEnumerator OpenFrontCoroutine()
         {
-            GuiManager.PlayMiniLoad(base.rectTransform, null);
+            GuiManager.PlayMiniLoad(base.rectTransform);
             yield return GameManager.StartIE(ParameterManager.LoadBraveStoryMessage());
             yield return GameManager.StartIE(this.SetupBraveStoryData());
             GuiManager.StopMiniLoad();
@@ -540,7 +540,7 @@ namespace Elvezo
                     this.smallContentController.SetSizeDeltaY(sizeDelta.y);
                     this.smallContentController.SetSmallBGSize(80f);
                     this.smallContentController.SetSBSize(60f);
-                    this.smallContentController.SetupFromData(categoryData.smallData, false);
+                    this.smallContentController.SetupFromData(categoryData.smallData);
                     this.smallContentController.Restart();
                     // With no unlocked entries, the detail panel is set up as for the large list
                     // and the empty small list is hidden.
@@ -2774,7 +2774,7 @@ namespace Elvezo
                     break;
                 }
             }
-            this.smallContentController.Reset_Top(false, false);
+            this.smallContentController.Reset_Top(false);
             return;
         }
 

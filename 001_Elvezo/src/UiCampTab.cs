@@ -135,8 +135,8 @@ namespace Elvezo
 			// No SelectLogic call here, so the story tab keeps its prefab look until the
 			// controller's reset selects or deselects it.
 			storyType = _type;
-			if(imgIcon != null && storyType != UiStoryCategory.Not)
-			{imgIcon.sprite = UiCommon.GetSprite(storyType.ToIconTextureName());}
+			if(imgIcon != null && storyType != UiStoryCategory.None)
+			{imgIcon.sprite = UiCommon.GetSprite(storyType.ToIconTextureName(null));}
 			Init();
 		}
 		

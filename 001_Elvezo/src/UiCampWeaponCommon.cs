@@ -727,7 +727,7 @@ namespace Elvezo
 			}
 			else
 			{
-				UiCampManager.PlayCampSE(AudioPlayerCri.campSEId.INVALID);
+				UiCampManager.PlayCampSE(CampSEPlayer.CAMP_SE.CANCEL001);
 				return;
 			}
 

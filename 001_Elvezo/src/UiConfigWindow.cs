@@ -406,7 +406,7 @@ namespace Elvezo
 
             // Maps the button order onto the game's LANGUAGE enum, whose values are not assumed to
             // match.
-            int			_ = language == LANGUAGE_BUTTON.ENGLISH ? ( int )LANGUAGE.EN : ( int )LANGUAGE.JPN;
+            int			_ = language == LANGUAGE_BUTTON.ENGLISH ? ( int )LANGUAGE.EN : ( int )LANGUAGE.JP;
             GameManager.Language							= ( LANGUAGE )_;
 
             // Labels are reloaded in the new language as soon as the choice changes.

@@ -25,7 +25,7 @@ namespace Elvezo {
 
 		#region method
 		public EffectUnit PlayEffect(UiEffect _effect, RectTransform _rectTransform, Vector2 _offset) {
-			if (_effect == UiEffect.Invalid || _rectTransform == null) {
+			if (_effect == UiEffect.None || _rectTransform == null) {
 				return null;
 			}
 			if(gameObject.activeSelf == false) {

@@ -4,7 +4,6 @@ namespace Elvezo
     using System.Collections.Generic;
     using UnityEngine;
     using UnityEngine.UI;
-    using Cpp;
 
     /// <summary>
     /// UI メモウィンドウ

@@ -192,7 +192,7 @@ namespace Elvezo
 
 			// A unique id selects a unique event character; without one the id is looked up as a
 			// party member.
-			TypeId id = (charaUniqueId != null) ? (TypeId.UNIQUE) : (TypeId.PARTY);
+			TypeId id = (charaUniqueId != null) ? (TypeId.UNIQUE_ID) : (TypeId.CHARA_ID);
 			BaseCharacter chara = EventManager.GetEventCharaFromID( charaId, charaUniqueId, id );
 			if( chara == null )
 			{

@@ -10,5 +10,6 @@ namespace Elvezo {
 		Person,
 		Monster,
 		Weapon,
+		Acce,
 	}
 }

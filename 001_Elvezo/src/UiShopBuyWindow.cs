@@ -392,7 +392,7 @@ namespace Elvezo
 		/// ×ボタン
 		/// </summary>
 		/// <param name="_isBuy">Is buy.</param>
-		public void PressCross( bool _isBuy, bool isPlaySe )
+		public void PressCross( bool _isBuy, bool isPlaySe = true )
 		{
 			if (isPlaySe) {
 				UiShopManager.PlayShopSE( SE.SELECT_NORMAL );

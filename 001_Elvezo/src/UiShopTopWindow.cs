@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using MoveDirection = Elvezo.UiChoices.MoveDirection;
 
 namespace Elvezo
 {

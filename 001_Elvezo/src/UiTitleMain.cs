@@ -101,7 +101,7 @@ namespace Elvezo
 
 
 			// 英語版だったら座標ずらしのレイアウト追加
-			if (Common.GetLanguage() != SYSTEM_LANGUAGE.JAPANESE)
+			if (Common.GetLanguage() != LANGUAGE.JP)
 			{
 				GameObject logoObj = OtherExtention.FindInChildren(gameObject, "logo");
 				if(logoObj != null)

@@ -1,0 +1,184 @@
+using System;
+using Elvezo;
+using UnityEngine;
+using Xunit;
+
+namespace Elvezo.Tests
+{
+	/// <summary>
+	/// The field characters: collider flags, the per-frame state delegate, moves and turns.
+	/// </summary>
+	[Collection("Engine")]
+	public class FieldTests : IDisposable
+	{
+		public FieldTests()
+		{
+			EngineLoop.Reset();
+			Pauser.Resume();
+			// As GameManager does before any character wakes.
+			BaseObjectManager.Initialize();
+		}
+
+		public void Dispose()
+		{
+			Pauser.Resume();
+			EngineLoop.Reset();
+		}
+
+		private static T Create<T>( string name ) where T : Component
+		{
+			return new GameObject( name ).AddComponent<T>();
+		}
+
+		[Fact]
+		public void PlayerFallsThroughAndLandsOnItsCollider()
+		{
+			PlayerControl player = Create<PlayerControl>( "player" );
+			player.transform.position = new Vector3( 0.0f, 10.0f, 0.0f );
+
+			player.OnFall();
+			Assert.False( player.Capsule.enabled );
+			Assert.True( player.isFallFromCliff );
+
+			// A drop of one unit ends the fall at once, without the landing motion.
+			player.transform.position = new Vector3( 0.0f, 9.0f, 0.0f );
+			player.OnGround();
+			Assert.True( player.Capsule.enabled );
+			Assert.False( player.isFallFromCliff );
+		}
+
+		[Fact]
+		public void BattleFlagHoldsTheFieldColliderOffUntilCleared()
+		{
+			FieldCharacter chara = Create<FieldCharacter>( "enemy" );
+			Assert.True( chara.Capsule.enabled );
+
+			chara.EnableColliderFlag( COLLIDER_FLAG.BATTLE );
+			Assert.False( chara.Capsule.enabled );
+			Assert.True( chara.battleCollider.enabled );
+
+			// Neither the system switch nor a landing brings the field collider back in battle.
+			chara.EnableColliderFromSystem( true );
+			chara.EnableColliderFlag( COLLIDER_FLAG.SYSTEM );
+			Assert.False( chara.Capsule.enabled );
+
+			chara.DisableColliderFlag( COLLIDER_FLAG.BATTLE );
+			Assert.True( chara.Capsule.enabled );
+			Assert.False( chara.battleCollider.enabled );
+		}
+
+		[Fact]
+		public void SystemSwitchCannotOverrideAClearedSystemFlag()
+		{
+			FieldCharacter chara = Create<FieldCharacter>( "npc" );
+
+			chara.EnableColliderFromSystem( false );
+			Assert.False( chara.Capsule.enabled );
+			chara.EnableColliderFromSystem( true );
+			Assert.True( chara.Capsule.enabled );
+
+			chara.DisableColliderFlag( COLLIDER_FLAG.SYSTEM );
+			chara.EnableColliderFromSystem( true );
+			Assert.False( chara.Capsule.enabled );
+		}
+
+		[Fact]
+		public void StateDelegateRunsEachFrameUntilReplacedAndStopsWhilePaused()
+		{
+			FieldCharacter chara = Create<FieldCharacter>( "chara" );
+			chara.DisableUpdateHeight = true;
+			int first = 0;
+			int second = 0;
+
+			chara.ChangeState( () => first++ );
+			EngineLoop.Step( 2 );
+			chara.ChangeState( () => second++ );
+			EngineLoop.Step();
+			Assert.Equal( 2, first );
+			Assert.Equal( 1, second );
+
+			Pauser.Pause( PAUSE_FLAG.MENU );
+			EngineLoop.Step();
+			Assert.Equal( 1, second );
+		}
+
+		private static void CreateGround( float x, float top )
+		{
+			GameObject ground = new GameObject( "ground" );
+			ground.layer = LayerMask.NameToLayer( "HitGround" );
+			ground.AddComponent<BoxCollider>().size = new Vector3( 2.0f, 1.0f, 2.0f );
+			ground.transform.position = new Vector3( x, top - 0.5f, 0.0f );
+		}
+
+		[Fact]
+		public void CharacterKeepsToTheGroundAndFallsOffALedge()
+		{
+			CreateGround( 0.0f, 0.0f );
+			CreateGround( 5.0f, -3.0f );
+			FieldCharacter chara = Create<FieldCharacter>( "chara" );
+			chara.transform.position = new Vector3( 0.0f, 0.3f, 0.0f );
+
+			EngineLoop.Step();
+			Assert.Equal( 0.0f, chara.transform.position.y, 3 );
+
+			// Off the ledge it falls, faster each frame, until the lower floor stops it.
+			chara.transform.position = new Vector3( 5.0f, 0.0f, 0.0f );
+			EngineLoop.Step( 10 );
+			float fallen = chara.transform.position.y;
+			Assert.InRange( fallen, -2.9f, -0.01f );
+			EngineLoop.Step( 110 );
+			Assert.Equal( -3.0f, chara.transform.position.y, 3 );
+		}
+
+		[Fact]
+		public void PlayerStateChangeEndsACliffFall()
+		{
+			PlayerControl player = Create<PlayerControl>( "player" );
+			player.isFallFromCliff = true;
+			player.moveDistance = 3.0f;
+
+			player.ChangeState( player.EmptyFunction );
+
+			Assert.False( player.isFallFromCliff );
+			Assert.Equal( 0.0f, player.moveDistance );
+		}
+
+		[Fact]
+		public void MoveRunsAtItsSpeedAndIsNotReplacedWithoutIsNext()
+		{
+			MovingTransformControl mover = Create<MovingTransformControl>( "mover" );
+
+			// One unit at two units a second takes half a second, 30 frames at 60 fps.
+			mover.MoveToPos( 2.0f, 1.0f, 0.0f, false );
+			mover.MoveToPos( 2.0f, 5.0f, 5.0f, false, false );
+			EngineLoop.Step( 15 );
+			Assert.True( mover.moving );
+			Assert.Equal( 0.5f, mover.transform.position.x, 3 );
+
+			mover.selfPause = true;
+			EngineLoop.Step( 15 );
+			Assert.Equal( 0.5f, mover.transform.position.x, 3 );
+
+			mover.selfPause = false;
+			EngineLoop.Step( 15 );
+			Assert.False( mover.moving );
+			Assert.Equal( new Vector3( 1.0f, 0.0f, 0.0f ), mover.transform.position );
+		}
+
+		[Fact]
+		public void SpinTakesTheShorterWayUnlessToldOtherwise()
+		{
+			MovingTransformControl shortWay = Create<MovingTransformControl>( "short" );
+			MovingTransformControl longWay = Create<MovingTransformControl>( "long" );
+
+			// Facing +z, a point on -x lies 90 degrees to the left or 270 to the right.
+			shortWay.SpinToPos( 90.0f, -1.0f, 0.0f );
+			longWay.SpinToPos( 90.0f, -1.0f, 0.0f, true, false, true, false );
+			EngineLoop.Step( 60 );
+
+			Assert.False( shortWay.spinning );
+			Assert.Equal( 270.0f, shortWay.transform.eulerAngles.y, 1 );
+			Assert.True( longWay.spinning );
+		}
+	}
+}
