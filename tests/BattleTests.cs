@@ -189,7 +189,9 @@ namespace Elvezo.Tests
 		[Fact]
 		public void TargetOneEventRunsOnceWhileTargetEventRunsOnEveryHit()
 		{
-			SetSequence(Timing(BattleActionSequenceData.TIMING.COLLISION_HIT_TARGET_ONE, null, Method(BattleActionSequenceData.METHOD.WAIT_TIME, 1.0f)));
+			// The skill runs for 0.1 s, so the hits come while it is running.
+			BattleActionEventTiming skillStart = Timing(BattleActionSequenceData.TIMING.SKILL_START, null, Method(BattleActionSequenceData.METHOD.WAIT_TIME, 0.1f));
+			SetSequence(skillStart, Timing(BattleActionSequenceData.TIMING.COLLISION_HIT_TARGET_ONE, null, Method(BattleActionSequenceData.METHOD.WAIT_TIME, 1.0f)));
 			BattleActionSequence seq = new GameObject("control").AddComponent<BattleActionSequence>();
 			BattleCharacter target = Chara("target");
 			Run run = Start(seq, Action(Chara("user"), target));
@@ -200,7 +202,7 @@ namespace Elvezo.Tests
 			seq.CollisionHitTargetEvent(COLLISION_ID, target.transform);
 			Assert.InRange(FramesUntilDone(run, 120), 28, 32);
 
-			SetSequence(Timing(BattleActionSequenceData.TIMING.COLLISION_HIT_TARGET, null, Method(BattleActionSequenceData.METHOD.WAIT_TIME, 1.0f)));
+			SetSequence(skillStart, Timing(BattleActionSequenceData.TIMING.COLLISION_HIT_TARGET, null, Method(BattleActionSequenceData.METHOD.WAIT_TIME, 1.0f)));
 			seq.Clear();
 			run = Start(seq, Action(Chara("user"), target));
 			seq.CollisionHitTargetEvent(COLLISION_ID, target.transform);

@@ -12,6 +12,7 @@ namespace Elvezo.Tests
 	/// Common's shared rules, read and written through the save state the game keeps
 	/// (SaveDataManager, ParameterManager, EventManager).
 	/// </summary>
+	[Collection("Engine")]
 	public class CommonTests : IDisposable
 	{
 		public CommonTests()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Elvezo;
 using UnityEngine;
 using Xunit;
@@ -9,6 +10,7 @@ namespace Elvezo.Tests
 	/// The game core: pausing by flag, the managers' one-instance rule, and the behaviour managers
 	/// that drive Run and LateRun.
 	/// </summary>
+	[Collection("Engine")]
 	public class CoreTests : IDisposable
 	{
 		public CoreTests()
@@ -130,34 +132,45 @@ namespace Elvezo.Tests
 		#region singleton
 
 		[Fact]
-		public void ManagerIsCreatedOnFirstUse()
+		public void ManagerCreatedOnFirstUseOutlivesSceneLoads()
 		{
-			Assert.Null( UnityEngine.Object.FindObjectOfType<BaseObjectManager>() );
+			Assert.Null( UnityEngine.Object.FindObjectOfType<AnimationNameListManager>() );
 
-			BaseObjectManager manager = BaseObjectManager.Instance;
-			Assert.NotNull( manager );
-			Assert.Equal( "BaseObjectManager", manager.gameObject.name );
-			Assert.Same( manager, BaseObjectManager.Instance );
+			AnimationNameListManager.Initialize();
+			List<string> names = new List<string> { "idle" };
+			AnimationNameListManager.AddNameList( "ctrl", names );
+
+			AnimationNameListManager[] managers = UnityEngine.Object.FindObjectsOfType<AnimationNameListManager>();
+			Assert.Single( managers );
+			Assert.Equal( "AnimationNameListManager", managers[0].gameObject.name );
+
+			// A scene load removes the scene's objects, not the game's managers.
+			GameObject sceneObject = new GameObject( "map object" );
+			Application.LoadLevel( "Title" );
+			EngineLoop.Step( 2 );
+			Assert.Equal( "Title", Application.loadedLevelName );
+			Assert.True( sceneObject == null );
+			Assert.Same( managers[0], AnimationNameListManager.Instance );
+			Assert.Same( names, AnimationNameListManager.GetNameList( "ctrl" ) );
 		}
 
 		[Fact]
 		public void SecondManagerDoesNotReplaceTheFirst()
 		{
-			BaseObjectManager first = new GameObject( "first" ).AddComponent<BaseObjectManager>();
-			BaseObjectManager.Initialize();
+			AnimationNameListManager first = new GameObject( "first" ).AddComponent<AnimationNameListManager>();
+			AnimationNameListManager.Initialize();
+			List<string> names = new List<string> { "idle" };
+			AnimationNameListManager.AddNameList( "ctrl", names );
+
 			GameObject other = new GameObject( "second" );
-			BaseObjectManager second = other.AddComponent<BaseObjectManager>();
+			AnimationNameListManager second = other.AddComponent<AnimationNameListManager>();
 			EngineLoop.Step();
 
-			Assert.Same( first, BaseObjectManager.Instance );
+			Assert.Same( first, AnimationNameListManager.Instance );
 			Assert.True( second == null );
 			// Only the duplicate component goes, not its object.
 			Assert.True( other != null );
-
-			// The registry stays the first manager's.
-			GameObject go = new GameObject( "chara" );
-			go.AddComponent<BaseObject>();
-			Assert.Same( go.GetComponent<BaseObject>(), BaseObjectManager.GetBaseObject( "chara" ) );
+			Assert.Same( names, AnimationNameListManager.GetNameList( "ctrl" ) );
 		}
 
 		#endregion

@@ -85,19 +85,19 @@ namespace Elvezo
 		/// <summary>
 		/// Calls the delegate when there is one; with errorIfNull a missing one is logged.
 		/// </summary>
-		public static void Call( this Action action, bool errorIfNull = true )
+		public static void Call( this Action action, bool errorIfNull )
 		{
 			if( action != null ){ action(); }
 			else if( errorIfNull ){ Debug.LogError( "callback is null" ); }
 		}
 
-		public static void Call<T>( this Action<T> action, T arg, bool errorIfNull = true )
+		public static void Call<T>( this Action<T> action, T arg, bool errorIfNull )
 		{
 			if( action != null ){ action( arg ); }
 			else if( errorIfNull ){ Debug.LogError( "callback is null" ); }
 		}
 
-		public static void Call<T1, T2>( this Action<T1, T2> action, T1 arg1, T2 arg2, bool errorIfNull = true )
+		public static void Call<T1, T2>( this Action<T1, T2> action, T1 arg1, T2 arg2, bool errorIfNull )
 		{
 			if( action != null ){ action( arg1, arg2 ); }
 			else if( errorIfNull ){ Debug.LogError( "callback is null" ); }

@@ -21,11 +21,15 @@ namespace Elvezo
 				if( instance == null )
 				{
 					instance = FindObjectOfType<T>();
-					// Nothing is created while the application quits, so a manager read from an
-					// OnDestroy during teardown does not come back to life.
+					// A manager no scene holds is a system of the whole game, so it is kept across
+					// scene loads like GameManager's object; a scene's own manager (TitleManager,
+					// LogoManager) destroys its object when it leaves the scene. Nothing is created
+					// while the application quits, so a manager read from an OnDestroy during
+					// teardown does not come back to life.
 					if( instance == null && !isQuitting )
 					{
 						instance = new GameObject( typeof( T ).Name ).AddComponent<T>();
+						DontDestroyOnLoad( instance.gameObject );
 					}
 				}
 				return instance;
