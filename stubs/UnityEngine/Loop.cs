@@ -87,9 +87,11 @@ namespace UnityEngine
         /// <summary>Destroys every object (OnDisable/OnDestroy run) and resets time, input and the loaded level.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in gameObjects.ToArray())
+            // An OnDestroy may create objects (a manager made on first use): destroy until none is left.
+            GameObject[] live;
+            while ((live = gameObjects.FindAll(go => !go.destroyed && (object)go.transform.parent == null).ToArray()).Length > 0)
             {
-                if (!go.destroyed && (object)go.transform.parent == null) DestroyNow(go);
+                foreach (GameObject go in live) DestroyNow(go);
             }
             gameObjects.Clear();
             destroyQueue.Clear();
