@@ -574,13 +574,6 @@ namespace UnityEngine
             go.transformComponent = replacement;
             destroyed = true;
         }
-
-        internal void CopyLocal(Transform from)
-        {
-            m_LocalPosition = from.m_LocalPosition;
-            m_LocalRotation = from.m_LocalRotation;
-            m_LocalScale = from.m_LocalScale;
-        }
     }
 
     /// <summary>
