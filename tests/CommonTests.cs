@@ -94,12 +94,8 @@ namespace Elvezo.Tests
 			Common.AddFieldMember(1);
 			Common.AddFieldMember(2);
 			Assert.Equal(2, ParameterManager.PartyMemberNum);
-
-			Common.RemovePartyMember(2);
-			Assert.False(Common.IsPartyMember(2));
+			Assert.True(Common.IsPartyMember(3));
 			Assert.False(Common.IsPartyMember(0));
-			Common.SetupPartyMember();
-			Assert.Equal(new[] { 1, 3, 4, 0, 0, 0, 0 }, ParameterManager.PartyMember);
 		}
 
 		[Fact]

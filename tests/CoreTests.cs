@@ -140,9 +140,9 @@ namespace Elvezo.Tests
 			List<string> names = new List<string> { "idle" };
 			AnimationNameListManager.AddNameList( "ctrl", names );
 
-			AnimationNameListManager[] managers = UnityEngine.Object.FindObjectsOfType<AnimationNameListManager>();
+			UnityEngine.Object[] managers = UnityEngine.Object.FindObjectsOfType(typeof(AnimationNameListManager));
 			Assert.Single( managers );
-			Assert.Equal( "AnimationNameListManager", managers[0].gameObject.name );
+			Assert.Equal( "AnimationNameListManager", ((Component)managers[0]).gameObject.name );
 
 			// A scene load removes the scene's objects, not the game's managers.
 			GameObject sceneObject = new GameObject( "map object" );

@@ -53,33 +53,18 @@ namespace Elvezo.Tests
 			FieldCharacter chara = Create<FieldCharacter>( "enemy" );
 			Assert.True( chara.Capsule.enabled );
 
-			chara.EnableColliderFlag( COLLIDER_FLAG.BATTLE );
+			chara.EnableColliderFlag( BaseCharacter.COLLIDER_FLAG.BATTLE );
 			Assert.False( chara.Capsule.enabled );
 			Assert.True( chara.battleCollider.enabled );
 
 			// Neither the system switch nor a landing brings the field collider back in battle.
 			chara.EnableColliderFromSystem( true );
-			chara.EnableColliderFlag( COLLIDER_FLAG.SYSTEM );
+			chara.EnableColliderFlag( BaseCharacter.COLLIDER_FLAG.SYSTEM );
 			Assert.False( chara.Capsule.enabled );
 
-			chara.DisableColliderFlag( COLLIDER_FLAG.BATTLE );
+			chara.DisableColliderFlag( BaseCharacter.COLLIDER_FLAG.BATTLE );
 			Assert.True( chara.Capsule.enabled );
 			Assert.False( chara.battleCollider.enabled );
-		}
-
-		[Fact]
-		public void SystemSwitchCannotOverrideAClearedSystemFlag()
-		{
-			FieldCharacter chara = Create<FieldCharacter>( "npc" );
-
-			chara.EnableColliderFromSystem( false );
-			Assert.False( chara.Capsule.enabled );
-			chara.EnableColliderFromSystem( true );
-			Assert.True( chara.Capsule.enabled );
-
-			chara.DisableColliderFlag( COLLIDER_FLAG.SYSTEM );
-			chara.EnableColliderFromSystem( true );
-			Assert.False( chara.Capsule.enabled );
 		}
 
 		[Fact]

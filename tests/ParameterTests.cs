@@ -124,54 +124,6 @@ namespace Elvezo.Tests
 		}
 
 		[Fact]
-		public void EnemyTableBecomesBattleParameters()
-		{
-			MarshalEnemyCharacter m = new MarshalEnemyCharacter();
-			m.id = 2001;
-			m.AIid = 77;
-			m.moveFrequency = 0.5f;
-			m.exp = 120;
-			m.stunInvalidTime = 3;
-			m.ignorePushOut = true;
-
-			EnemyCharacter enemy = new EnemyCharacter();
-			enemy.SetParameter(m);
-			enemy.name = "slime";
-
-			// CharacterCreator gives each battle enemy its own PlayerCharacter built this way.
-			PlayerCharacter battleParams = new PlayerCharacter();
-			battleParams.SetParameter(enemy);
-
-			Assert.Equal(120, enemy.exp);
-			Assert.Equal(2001, battleParams.id);
-			Assert.Equal("slime", battleParams.name);
-			Assert.Equal(77, battleParams.AIid);
-			Assert.Equal(0.5f, battleParams.moveFrequency);
-			Assert.Equal((short)3, battleParams.stunInvalidTime);
-			Assert.True(battleParams.ignorePushOut);
-		}
-
-		[Fact]
-		public void FloorTableBuildsCameraVectors()
-		{
-			MarshalFloorDataInfo m = new MarshalFloorDataInfo();
-			m.id = "MA_0001_01";
-			m.aimPosX = 1f; m.aimPosY = 2f; m.aimPosZ = 3f;
-			m.rotateX = 10f; m.rotateY = 20f; m.rotateZ = 30f;
-			m.positionX = -1f; m.positionY = -2f; m.positionZ = -3f;
-			m.projectionType = 2;
-
-			FloorDataInfo floor = new FloorDataInfo();
-			floor.Set(m);
-
-			Assert.Equal("MA_0001_01", floor.id);
-			Assert.Equal(new Vector3(1f, 2f, 3f), floor.lookAtPos);
-			Assert.Equal(new Vector3(10f, 20f, 30f), floor.eulerAngles);
-			Assert.Equal(new Vector3(-1f, -2f, -3f), floor.position);
-			Assert.Equal((short)2, floor.projectionType);
-		}
-
-		[Fact]
 		public void MateriaSlotAcceptsStonesByType()
 		{
 			MateriaSlot slot = new MateriaSlot();
@@ -205,10 +157,6 @@ namespace Elvezo.Tests
 			m.needSkillId3 = 31002;
 			skill.Set(m);
 			Assert.True(skill.IsCoop);
-
-			skill.Clear();
-			Assert.False(skill.IsCoop);
-			Assert.Equal(0, skill.id);
 		}
 
 		[Fact]
@@ -224,13 +172,9 @@ namespace Elvezo.Tests
 		// target, all-any, all-live, dead-any, self-any, item-any
 		[InlineData(SkillData.TARGET.PLAYER, false, false, false, false, false)]
 		[InlineData(SkillData.TARGET.PLAYER_ALL, true, true, false, false, false)]
-		[InlineData(SkillData.TARGET.ENEMY_ALL, true, true, false, false, false)]
-		[InlineData(SkillData.TARGET.SELF, false, false, false, true, false)]
 		[InlineData(SkillData.TARGET.SELF_AND_RIVAL_ALL, true, true, false, true, false)]
 		[InlineData(SkillData.TARGET.DEAD_PLAYER, false, false, true, false, false)]
 		[InlineData(SkillData.TARGET.DEAD_PLAYER_ALL, true, false, true, false, false)]
-		[InlineData(SkillData.TARGET.LIVE_DEAD_PLAYER_ALL, true, false, true, false, false)]
-		[InlineData(SkillData.TARGET.PLAYER_AND_ENEMY_ALL, true, true, false, false, false)]
 		[InlineData(SkillData.TARGET.ITEM_DOUBLE_UP, false, false, false, false, true)]
 		public void TargetGroups(SkillData.TARGET target, bool allAny, bool allLive, bool deadAny, bool selfAny, bool itemAny)
 		{

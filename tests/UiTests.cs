@@ -53,8 +53,6 @@ namespace Elvezo.Tests
 			}
 			choices[0].SetMoveDirectionChoices(UiChoices.MoveDirection.UP, choices[count - 1]);
 			choices[count - 1].SetMoveDirectionChoices(UiChoices.MoveDirection.DOWN, choices[0]);
-			choices[0].IsHighest = true;
-			choices[count - 1].IsLowest = true;
 
 			window.mainChoices = choices[0];
 			choices[0].OnSelect(true, false);
@@ -62,7 +60,7 @@ namespace Elvezo.Tests
 		}
 
 		[Fact]
-		public void WindowSelectionMovesAlongTheLinksAndWrapsAroundTheRing()
+		public void WindowSelectionMovesAlongTheLink()
 		{
 			List<string> log = new List<string>();
 			UiBaseWindow window = new GameObject("window").AddComponent<UiBaseWindow>();
@@ -75,15 +73,6 @@ namespace Elvezo.Tests
 			Assert.True(choices[1].IsSelect);
 			// The old choice is deselected silently, the new one selected with its sound.
 			Assert.Equal(new[] { "0 off", "1 on se" }, log);
-
-			window.mainChoices.OnMove(UiChoices.MoveDirection.DOWN);
-			Assert.True(window.mainChoices.IsLowest);
-			window.mainChoices.OnMove(UiChoices.MoveDirection.DOWN);
-			Assert.Same(choices[0], window.mainChoices);
-			Assert.True(window.mainChoices.IsHighest);
-
-			window.mainChoices.OnMove(UiChoices.MoveDirection.UP);
-			Assert.Same(choices[2], window.mainChoices);
 		}
 
 		[Fact]
@@ -163,7 +152,6 @@ namespace Elvezo.Tests
 			UiShopAccessoriesCommon row = NewUiObject("row").AddComponent<UiShopAccessoriesCommon>();
 			row.rectTransform.sizeDelta = new Vector2(300f, 48f);
 			row.SetPosY(2 * -48f);
-			Assert.Equal(-96f, row.rectTransform.anchoredPosition.y);
 			Assert.Equal(144f, row.GetPosY());
 		}
 

@@ -12,6 +12,16 @@ namespace Elvezo
 		#region constant field
 
 		/// <summary>
+		/// Reasons a character's colliders are switched (EnableColliderFlag and DisableColliderFlag):
+		/// SYSTEM lets the field collider be on, BATTLE puts the character on its battle collider.
+		/// </summary>
+		public enum COLLIDER_FLAG
+		{
+			SYSTEM = 0,
+			BATTLE,
+		}
+
+		/// <summary>
 		/// The ground is searched from this height above the feet; a step down of up to
 		/// GROUND_FOLLOW_DEPTH is followed, anything deeper starts a fall.
 		/// </summary>
@@ -93,7 +103,7 @@ namespace Elvezo
 				if( this._battleCollider == null )
 				{
 					GameObject obj = new GameObject( BATTLE_COLLIDER_NAME );
-					obj.layer = GetLayerFromMask( Common.LAYER_MASK_BATTLE_COLLISION );
+					obj.layer = LayerMask.NameToLayer( "BattleCollision" );
 					obj.transform.SetParent( this.transform, false );
 					this._battleCollider = obj.AddComponent<CapsuleCollider>();
 					this._battleCollider.enabled = false;
@@ -314,7 +324,7 @@ namespace Elvezo
 			return 1 << (int)flag;
 		}
 
-		public bool IsColliderFlag( COLLIDER_FLAG flag )
+		private bool IsColliderFlag( COLLIDER_FLAG flag )
 		{
 			return ( this.colliderFlag & ColliderFlagBit( flag ) ) != 0;
 		}
@@ -440,15 +450,6 @@ namespace Elvezo
 
 			RaycastHit[] hits = Physics.RaycastAll( origin, direction.normalized, distance, layerMask );
 			return this.IsObstacleHit( hits, null );
-		}
-
-		private static int GetLayerFromMask( int layerMask )
-		{
-			for( int i = 0; i < 32; i++ )
-			{
-				if( ( layerMask & ( 1 << i ) ) != 0 ){ return i; }
-			}
-			return 0;
 		}
 
 		#endregion

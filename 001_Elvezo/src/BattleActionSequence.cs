@@ -233,16 +233,7 @@ namespace Elvezo
 		/// </summary>
 		public IEnumerator WaitTimeCoroutine(float waitTime)
 		{
-			float countTime = 0.0f;
-			while (countTime < waitTime)
-			{
-				yield return 0;
-				if (Pauser.CheckPauseFlag(PAUSE_FLAG.BATTLE))
-				{
-					continue;
-				}
-				countTime += Time.deltaTime;
-			}
+			return BattleManager.WaitTimeCoroutine(waitTime);
 		}
 
 		/// <summary>

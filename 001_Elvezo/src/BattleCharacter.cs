@@ -440,7 +440,7 @@ namespace Elvezo {
 			}
 
 			if( fieldCharacter != null ) {
-				fieldCharacter.EnableColliderFlag( COLLIDER_FLAG.BATTLE );
+				fieldCharacter.EnableColliderFlag( BaseCharacter.COLLIDER_FLAG.BATTLE );
 			}
 
 			// Clears the drop state so that SetDropFlag computes it again for this battle.
@@ -1967,7 +1967,7 @@ namespace Elvezo {
 			OtherExtention.ClearOverrideState( animator, animOverrideCtrl, fieldCharacter );
 
 			if( fieldCharacter != null ) {
-				fieldCharacter.DisableColliderFlag( COLLIDER_FLAG.BATTLE );
+				fieldCharacter.DisableColliderFlag( BaseCharacter.COLLIDER_FLAG.BATTLE );
 			}
 		}
 

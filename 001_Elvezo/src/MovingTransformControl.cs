@@ -32,7 +32,6 @@ namespace Elvezo
 		/// 移動先。y is only used by the XYZ moves.
 		/// </summary>
 		public float toX { get; private set; }
-		public float toY { get; private set; }
 		public float toZ { get; private set; }
 
 		/// <summary>
@@ -46,6 +45,7 @@ namespace Elvezo
 
 		public bool selfPause = false;
 
+		private float toY;
 		private float moveSpeed;
 		private bool isMoveY;
 		private bool isMoveMotion;

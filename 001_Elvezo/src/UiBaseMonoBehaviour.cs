@@ -50,7 +50,7 @@ namespace Elvezo
 		/// Builds a UI object from the prefab UI/Prefab/[prefabName] under the UI object named
 		/// parentName (in the root of rootType), names it objName (the prefab's name when null),
 		/// and leaves it in createdUiObj. With unload, the prefab leaves the resource cache
-		/// afterwards; a prefab built several times in a row is unloaded by the last build only.
+		/// afterwards (a window building one prefab several times passes false but for the last).
 		/// </summary>
 		protected IEnumerator CreateUiObjFromResCoroutine( string prefabName, string parentName, string objName = null, bool unload = true, UI_ROOT_TYPE rootType = UI_ROOT_TYPE.BACK )
 		{
@@ -58,12 +58,18 @@ namespace Elvezo
 		}
 
 		/// <summary>
-		/// Builds a named frame from the prefab UI/Prefab/[folder][prefabName] under the UI object
-		/// named parentName and leaves it in createdUiObj; the prefab leaves the cache afterwards.
+		/// Builds a named frame from the prefab UI/Prefab/[prefabName] under the UI object named
+		/// parentName and leaves it in createdUiObj; the prefab leaves the cache afterwards. With
+		/// childParentName the frame goes under that child of the parent instead (the camp window
+		/// keeps its character frames under ui_characterParent, whose CanvasGroup fades them).
 		/// </summary>
-		protected IEnumerator CreateCharacterFrame( string prefabName, string objName, string parentName, UI_ROOT_TYPE rootType = UI_ROOT_TYPE.BACK, string folder = "" )
+		protected IEnumerator CreateCharacterFrame( string prefabName, string objName, string parentName, UI_ROOT_TYPE rootType = UI_ROOT_TYPE.BACK, string childParentName = "" )
 		{
-			yield return this.StartCoroutine( this.CreateUiObjCoroutine( "UI/Prefab/" + folder + prefabName, parentName, objName, true, rootType ) );
+			yield return this.StartCoroutine( this.CreateUiObjCoroutine( "UI/Prefab/" + prefabName, parentName, objName, true, rootType ) );
+			if( this.createdUiObj != null && !childParentName.IsNullOrEmpty() )
+			{
+				this.createdUiObj.transform.SetParent( this.createdUiObj.transform.parent.FindChild( childParentName ), false );
+			}
 		}
 
 		private IEnumerator CreateUiObjCoroutine( string path, string parentName, string objName, bool unload, UI_ROOT_TYPE rootType )
@@ -81,6 +87,18 @@ namespace Elvezo
 			this.createdUiObj = GuiManager.CreateUiObject( prefab, objName, rootType, parentName );
 
 			if( unload ){ ResourceLoader.UnLoadFromResource( path ); }
+		}
+
+		/// <summary>
+		/// Destroys every T component on this object.
+		/// </summary>
+		public void RemoveComponent<T>() where T : Component
+		{
+			T[] components = this.GetComponents<T>();
+			for( int i = 0; i < components.Length; i++ )
+			{
+				Destroy( components[i] );
+			}
 		}
 
 		/// <summary>

@@ -42,15 +42,6 @@ namespace Elvezo
         // 名前＋Hp非表示状態(戦闘終了演出フラグ)
         private bool forceHideNameAndHp = false;
 
-        // このカーソルに付いている T のコンポーネントをすべて破棄する
-        public void RemoveComponent<T>() where T : Component
-        {
-            T[] components = GetComponents<T>();
-            for (int i = 0; i < components.Length; i++)
-            {
-                Destroy(components[i]);
-            }
-        }
 
         private void Update()
         {

@@ -30,7 +30,7 @@ namespace Elvezo
 		private bool isLock;
 
 		// Initializeが済むまで決定を受け付けない
-		protected bool isInitialized;
+		private bool isInitialized;
 
 		/// <summary>
 		/// 自身を持つウィンドウ。移動するとこのウィンドウのmainChoicesが移動先になる

@@ -698,7 +698,7 @@ namespace Elvezo
         {
             List<ItemData> tempList = new List<ItemData>();
 
-            // ALL and a missing sell list both give an empty list.
+            // None and a missing sell list both give an empty list.
             if (_type == UiShopBuyType.None || _shopData.sellItemList == null) { return tempList; }
 
             for (int i = 0; i < _shopData.sellItemList.Count; i++)

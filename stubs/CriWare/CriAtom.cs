@@ -13,7 +13,7 @@ public static class CriAtom
 		CriAtomCueSheet cueSheet;
 		if (!cueSheets.TryGetValue(name, out cueSheet))
 		{
-			cueSheet = new CriAtomCueSheet(name, acbFile, awbFile, binder);
+			cueSheet = new CriAtomCueSheet(acbFile, awbFile);
 			cueSheets.Add(name, cueSheet);
 		}
 		return cueSheet;
@@ -39,19 +39,15 @@ public static class CriAtom
 	}
 }
 
-/// <summary>A registered cue sheet: its name and the files it was added from.</summary>
+/// <summary>A registered cue sheet: the files it was added from.</summary>
 public sealed class CriAtomCueSheet
 {
-	public readonly string name;
 	public readonly string acbFile;
 	public readonly string awbFile;
-	public readonly CriFsBinder binder;
 
-	public CriAtomCueSheet(string name, string acbFile, string awbFile, CriFsBinder binder)
+	internal CriAtomCueSheet(string acbFile, string awbFile)
 	{
-		this.name = name;
 		this.acbFile = acbFile;
 		this.awbFile = awbFile;
-		this.binder = binder;
 	}
 }

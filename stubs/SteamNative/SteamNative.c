@@ -155,6 +155,9 @@ BOOL SteamFileWrite(const char *name, const unsigned char *buffer, int bufferSiz
 	char path[4096];
 	FILE *file;
 	size_t written;
+	if (bufferSize < 0) {
+		return FALSE;
+	}
 	if (mkdir(REMOTE_FOLDER, 0755) != 0 && errno != EEXIST) {
 		return FALSE;
 	}
@@ -170,12 +173,16 @@ BOOL SteamFileWrite(const char *name, const unsigned char *buffer, int bufferSiz
 	return written == (size_t)bufferSize;
 }
 
-/* Returns the number of bytes read, at most bufferSize; 0 when the file cannot be read. */
+/* Returns the number of bytes read, at most bufferSize; 0 when the file cannot be read. A negative
+ * size reads nothing, as FileWrite with a negative size writes nothing. */
 int SteamFileRead(const char *name, unsigned char *buffer, int bufferSize)
 {
 	char path[4096];
 	FILE *file;
 	size_t count;
+	if (bufferSize < 0) {
+		return 0;
+	}
 	remote_path(name, path, sizeof path);
 	file = fopen(path, "rb");
 	if (file == NULL) {

@@ -9,17 +9,19 @@ namespace UnityEngine
     {
     }
 
+    // Clip and controller assets are not loaded by the stand-in: a clip keeps no length and no
+    // events, a controller no clips.
     public sealed class AnimationClip : Object
     {
-        internal AnimationEvent[] m_Events = new AnimationEvent[0];
+        readonly AnimationEvent[] m_Events = new AnimationEvent[0];
 
-        public float length { get; internal set; }
-        public AnimationEvent[] events { get { return (AnimationEvent[])m_Events.Clone(); } set { m_Events = (AnimationEvent[])value.Clone(); } }
+        public float length { get; }
+        public AnimationEvent[] events { get { return (AnimationEvent[])m_Events.Clone(); } }
     }
 
     public class RuntimeAnimatorController : Object
     {
-        internal AnimationClip[] m_Clips = new AnimationClip[0];
+        readonly AnimationClip[] m_Clips = new AnimationClip[0];
 
         public virtual AnimationClip[] animationClips { get { return (AnimationClip[])m_Clips.Clone(); } }
     }
@@ -107,14 +109,10 @@ namespace UnityEngine
         public int fullPathHash { get { return Animator.StringToHash(Animator.LayerName(m_Layer) + "." + m_Name); } }
     }
 
-    public abstract class StateMachineBehaviour : ScriptableObject
+    public abstract class StateMachineBehaviour : Object
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-    }
-
-    public class ScriptableObject : Object
-    {
     }
 
     /// <summary>

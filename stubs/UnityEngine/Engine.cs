@@ -37,7 +37,7 @@ namespace UnityEngine
 
         // Scene files are not part of the stand-in: a load records the level name, a single load
         // unloads every object not kept by DontDestroyOnLoad, then OnLevelWasLoaded is sent.
-        public static void LoadLevel(string name) { EngineLoop.operations.Add(new AsyncOperation(name, false)); }
+        public static void LoadLevel(string name) { LoadLevelAsync(name); }
 
         public static AsyncOperation LoadLevelAsync(string levelName)
         {
@@ -74,7 +74,7 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal readonly string sceneName;
         readonly bool additive;
@@ -307,7 +307,11 @@ namespace UnityEngine
         {
             if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
             string file = FindText(path);
-            if (file == null) return null;
+            return file == null ? null : ReadText(file);
+        }
+
+        static TextAsset ReadText(string file)
+        {
             TextAsset asset = new TextAsset(File.ReadAllBytes(file));
             asset.name = Path.GetFileNameWithoutExtension(file);
             return asset;
@@ -322,9 +326,7 @@ namespace UnityEngine
             foreach (string file in Directory.GetFiles(dir))
             {
                 if (Array.IndexOf(textExtensions, Path.GetExtension(file).ToLowerInvariant()) < 0) continue;
-                TextAsset asset = new TextAsset(File.ReadAllBytes(file));
-                asset.name = Path.GetFileNameWithoutExtension(file);
-                found.Add(asset);
+                found.Add(ReadText(file));
             }
             return found.ToArray();
         }
@@ -413,7 +415,6 @@ namespace UnityEngine
             }
         }
 
-        internal bool isDone { get { return true; } }
         public string error { get { return m_Error; } }
         public byte[] bytes { get { return m_Bytes ?? new byte[0]; } }
         public AssetBundle assetBundle { get { return null; } }

@@ -377,27 +377,23 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
 
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
+    public sealed class WaitForFixedUpdate
     {
     }
 
     /// <summary>A running coroutine: a stack of enumerators, so a yielded IEnumerator runs nested.</summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal enum Phase { FixedUpdate, Update, EndOfFrame }
 
@@ -446,8 +442,6 @@ namespace UnityEngine
             if (waitingOn is WaitForSeconds) return Time.time >= resumeTime;
             AsyncOperation op = waitingOn as AsyncOperation;
             if (op != null) return op.isDone;
-            WWW www = waitingOn as WWW;
-            if (www != null) return www.isDone;
             return true;
         }
 

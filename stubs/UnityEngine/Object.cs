@@ -121,7 +121,6 @@ namespace UnityEngine
             return (Object[])result;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
     }
 
     public sealed class GameObject : Object

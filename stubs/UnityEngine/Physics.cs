@@ -12,9 +12,9 @@ namespace UnityEngine
         internal float m_Distance;
 
         public Collider collider { get { return m_Collider; } }
-        public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-        public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-        public float distance { get { return m_Distance; } set { m_Distance = value; } }
+        public Vector3 point { get { return m_Point; } }
+        public Vector3 normal { get { return m_Normal; } }
+        public float distance { get { return m_Distance; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
 
         // Only a mesh collider has texture coordinates; the stand-in's colliders are solid shapes.

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: cameras, renderers, materials, shaders, textures and meshes as plain holders (no renderer behind them).
+// Stand-in for the Unity engine: cameras, renderers, materials, shaders, textures and meshes as plain holders (no renderer behind them); also the base class of Unity's standard-asset image effects.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Rendering;
@@ -328,8 +328,8 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public int width { get; set; }
+        public int height { get; set; }
         public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
     }
@@ -632,11 +632,6 @@ namespace UnityEngine
                 }
                 return m_Mesh;
             }
-            set
-            {
-                m_Mesh = value;
-                m_MeshIsInstance = true;
-            }
         }
 
         bool m_MeshIsInstance;
@@ -697,11 +692,6 @@ namespace UnityEngine
                 }
                 return (Material[])m_Materials.Clone();
             }
-            set
-            {
-                m_Materials = (Material[])value.Clone();
-                m_MaterialsAreInstances = true;
-            }
         }
 
         public Material material
@@ -710,11 +700,6 @@ namespace UnityEngine
             {
                 Material[] all = materials;
                 return all.Length > 0 ? all[0] : null;
-            }
-            set
-            {
-                if (m_Materials.Length == 0) m_Materials = new Material[1];
-                m_Materials[0] = value;
             }
         }
 
@@ -983,22 +968,10 @@ namespace UnityEngine.Rendering
         BlendProbes = 1,
     }
 
-    /// <summary>Nine coefficients for each of red, green and blue.</summary>
+    /// <summary>Nine coefficients for each of red, green and blue; only ever made without baked data, so all are zero.</summary>
     public struct SphericalHarmonicsL2
     {
-        float[] m_Coefficients;
-
-        public float this[int rgb, int coefficient]
-        {
-            get { return m_Coefficients == null ? 0f : m_Coefficients[rgb * 9 + coefficient]; }
-            set
-            {
-                // Copied on write, so copies of the struct stay apart.
-                float[] c = m_Coefficients == null ? new float[27] : (float[])m_Coefficients.Clone();
-                c[rgb * 9 + coefficient] = value;
-                m_Coefficients = c;
-            }
-        }
+        public float this[int rgb, int coefficient] { get { return 0f; } }
     }
 
     /// <summary>Drawing commands for a camera event; with no renderer there is nothing to record them for.</summary>

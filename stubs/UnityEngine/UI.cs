@@ -122,13 +122,13 @@ namespace UnityEngine.UI
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] Material m_Material;
 
-        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public virtual Material material { get { return m_Material; } set { m_Material = value; } }
-        public virtual Material materialForRendering { get { return m_Material; } }
+        public Color color { get { return m_Color; } set { m_Color = value; } }
+        public Material material { get { return m_Material; } set { m_Material = value; } }
+        public Material materialForRendering { get { return m_Material; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 
         // The canvas that would rebuild the vertices is not part of the stand-in.
-        public virtual void SetVerticesDirty() { }
+        public void SetVerticesDirty() { }
 
         // A quad over the rectangle in the graphic's colour.
         protected virtual void OnPopulateMesh(VertexHelper vh)
@@ -148,11 +148,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] float m_FillAmount = 1f;
@@ -161,18 +157,18 @@ namespace UnityEngine.UI
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] string m_Text = "";
         [SerializeField] Font m_Font;
         [SerializeField] int m_FontSize = 14;
 
-        public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+        public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public Font font { get { return m_Font; } set { m_Font = value; } }
 
         // Without font metrics: a full-width character advances one font size, others half of it;
         // the widest line counts.
-        public virtual float preferredWidth
+        public float preferredWidth
         {
             get
             {
@@ -190,7 +186,7 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        public virtual void Select()
+        public void Select()
         {
             if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
         }
