@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Elvezo
 {
@@ -39,6 +40,16 @@ namespace Elvezo
 			{
 				if( this._rectTransform == null ){ this._rectTransform = this.GetComponent<RectTransform>(); }
 				return this._rectTransform;
+			}
+		}
+
+		private Selectable _selectable = null;
+		public Selectable selectable
+		{
+			get
+			{
+				if( this._selectable == null ){ this._selectable = this.GetComponent<Selectable>(); }
+				return this._selectable;
 			}
 		}
 

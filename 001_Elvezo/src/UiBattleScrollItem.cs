@@ -79,7 +79,7 @@ namespace Elvezo
 
             if (selected)
             {
-                this.GetComponent<Selectable>().Select();
+                this.selectable.Select();
             }
         }
 
