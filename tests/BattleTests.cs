@@ -58,9 +58,16 @@ namespace Elvezo.Tests
 			BattleActionSequenceData seq = new BattleActionSequenceData();
 			seq.id = SKILL_ID;
 			seq.eventTimingList = new List<BattleActionEventTiming>(timings);
+			SetTable("battleActionSequenceParameter", new Dictionary<int, BattleActionSequenceData> { { SKILL_ID, seq } });
+		}
+
+		/// <summary>
+		/// Puts a table into ParameterManager, as Unpack leaves it.
+		/// </summary>
+		private static void SetTable(string name, object table)
+		{
 			ParameterManager pm = SingletonMonoBehaviour<ParameterManager>.Instance;
-			FieldInfo field = pm.GetType().GetField("battleActionSequenceParameter", BindingFlags.Instance | BindingFlags.NonPublic);
-			field.SetValue(pm, new Dictionary<int, BattleActionSequenceData> { { SKILL_ID, seq } });
+			pm.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pm, table);
 		}
 
 		private static BattleCharacter Chara(string name)
@@ -127,11 +134,11 @@ namespace Elvezo.Tests
 			BattleActionSequence seq = new GameObject("control").AddComponent<BattleActionSequence>();
 			Run run = Start(seq, Action(Chara("user"), Chara("target")));
 
-			EngineLoop.Step(12);
+			for (int i = 0; i < 12; i++) EngineLoop.Step();
 			seq.CollisionStartEvent(COLLISION_ID);
 
 			// Past the skill's own 0.5 s the event still holds the end.
-			EngineLoop.Step(30);
+			for (int i = 0; i < 30; i++) EngineLoop.Step();
 			Assert.False(run.done);
 
 			// The event's second ends 60 frames after the collision started, 30 after the check.
@@ -139,11 +146,27 @@ namespace Elvezo.Tests
 		}
 
 		[Fact]
+		public void HitAreaHoldsTheSequenceForTheEndTimeOfItsData()
+		{
+			// Collision 900 lives 1 s in time mode; its clock counts on the fixed step.
+			BattleCollisionData col = new BattleCollisionData();
+			col.colParam.id = COLLISION_ID;
+			col.colParam.endTime = 1.0f;
+			col.colParam.life = -1.0f;
+			col.ctrlParamList = new List<CollisionControlParameter>();
+			col.manageParamList = new List<CollisionManageParameter>();
+			SetTable("battleCollisionParameter", new Dictionary<int, BattleCollisionData> { { COLLISION_ID, col } });
+			SetTable("skillDataParameter", new Dictionary<int, SkillData>());
+			SetSequence(Timing(BattleActionSequenceData.TIMING.SKILL_START, null, Method(BattleActionSequenceData.METHOD.CREATE_COLLISION, 0f, COLLISION_ID.ToString())));
+			BattleActionSequence seq = new GameObject("control").AddComponent<BattleActionSequence>();
+
+			Assert.InRange(FramesUntilDone(Start(seq, Action(Chara("user"), Chara("target"))), 120), 59, 63);
+		}
+
+		[Fact]
 		public void SequenceWithoutDataEndsAtOnce()
 		{
-			ParameterManager pm = SingletonMonoBehaviour<ParameterManager>.Instance;
-			pm.GetType().GetField("battleActionSequenceParameter", BindingFlags.Instance | BindingFlags.NonPublic)
-				.SetValue(pm, new Dictionary<int, BattleActionSequenceData>());
+			SetTable("battleActionSequenceParameter", new Dictionary<int, BattleActionSequenceData>());
 			BattleActionSequence seq = new GameObject("control").AddComponent<BattleActionSequence>();
 
 			Run run = Start(seq, Action(Chara("user"), Chara("target")));
@@ -158,7 +181,7 @@ namespace Elvezo.Tests
 			Run run = Start(seq, Action(Chara("user"), Chara("target")));
 
 			Pauser.Pause(PAUSE_FLAG.BATTLE);
-			EngineLoop.Step(60);
+			for (int i = 0; i < 60; i++) EngineLoop.Step();
 			Assert.False(run.done);
 
 			Pauser.Resume();
@@ -198,7 +221,7 @@ namespace Elvezo.Tests
 
 			// A second hit half a second later does not run the event again.
 			seq.CollisionHitTargetEvent(COLLISION_ID, target.transform);
-			EngineLoop.Step(30);
+			for (int i = 0; i < 30; i++) EngineLoop.Step();
 			seq.CollisionHitTargetEvent(COLLISION_ID, target.transform);
 			Assert.InRange(FramesUntilDone(run, 120), 28, 32);
 
@@ -206,7 +229,7 @@ namespace Elvezo.Tests
 			seq.Clear();
 			run = Start(seq, Action(Chara("user"), target));
 			seq.CollisionHitTargetEvent(COLLISION_ID, target.transform);
-			EngineLoop.Step(30);
+			for (int i = 0; i < 30; i++) EngineLoop.Step();
 			seq.CollisionHitTargetEvent(COLLISION_ID, target.transform);
 			Assert.InRange(FramesUntilDone(run, 120), 58, 62);
 		}

@@ -147,7 +147,7 @@ namespace Elvezo.Tests
 			// A scene load removes the scene's objects, not the game's managers.
 			GameObject sceneObject = new GameObject( "map object" );
 			Application.LoadLevel( "Title" );
-			EngineLoop.Step( 2 );
+			for (int i = 0; i < 2; i++) EngineLoop.Step();
 			Assert.Equal( "Title", Application.loadedLevelName );
 			Assert.True( sceneObject == null );
 			Assert.Same( managers[0], AnimationNameListManager.Instance );
@@ -197,7 +197,7 @@ namespace Elvezo.Tests
 			MapJumpManager.Add( hidden );
 			hidden.gameObject.SetActive( false );
 
-			EngineLoop.Step( 2 );
+			for (int i = 0; i < 2; i++) EngineLoop.Step();
 			Assert.Equal( 2, active.runCount );
 			Assert.Equal( 2, active.lateRunCount );
 			Assert.Equal( 0, hidden.runCount );

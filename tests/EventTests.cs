@@ -59,7 +59,7 @@ namespace Elvezo.Tests
 			Assert.Equal(0, EventManager.GetFlag((int)GLOBALFLAG.FLAG_01102_01));
 
 			// Half a second at 60 frames a second, and the script's last step.
-			EngineLoop.Step(40);
+			for (int i = 0; i < 40; i++) EngineLoop.Step();
 			Assert.Equal(1, EventManager.GetFlag((int)GLOBALFLAG.FLAG_01102_01));
 			Assert.False(control.running);
 		}

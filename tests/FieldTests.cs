@@ -76,7 +76,7 @@ namespace Elvezo.Tests
 			int second = 0;
 
 			chara.ChangeState( () => first++ );
-			EngineLoop.Step( 2 );
+			for (int i = 0; i < 2; i++) EngineLoop.Step();
 			chara.ChangeState( () => second++ );
 			EngineLoop.Step();
 			Assert.Equal( 2, first );
@@ -108,10 +108,10 @@ namespace Elvezo.Tests
 
 			// Off the ledge it falls, faster each frame, until the lower floor stops it.
 			chara.transform.position = new Vector3( 5.0f, 0.0f, 0.0f );
-			EngineLoop.Step( 10 );
+			for (int i = 0; i < 10; i++) EngineLoop.Step();
 			float fallen = chara.transform.position.y;
 			Assert.InRange( fallen, -2.9f, -0.01f );
-			EngineLoop.Step( 110 );
+			for (int i = 0; i < 110; i++) EngineLoop.Step();
 			Assert.Equal( -3.0f, chara.transform.position.y, 3 );
 		}
 
@@ -136,16 +136,16 @@ namespace Elvezo.Tests
 			// One unit at two units a second takes half a second, 30 frames at 60 fps.
 			mover.MoveToPos( 2.0f, 1.0f, 0.0f, false );
 			mover.MoveToPos( 2.0f, 5.0f, 5.0f, false, false );
-			EngineLoop.Step( 15 );
+			for (int i = 0; i < 15; i++) EngineLoop.Step();
 			Assert.True( mover.moving );
 			Assert.Equal( 0.5f, mover.transform.position.x, 3 );
 
 			mover.selfPause = true;
-			EngineLoop.Step( 15 );
+			for (int i = 0; i < 15; i++) EngineLoop.Step();
 			Assert.Equal( 0.5f, mover.transform.position.x, 3 );
 
 			mover.selfPause = false;
-			EngineLoop.Step( 15 );
+			for (int i = 0; i < 15; i++) EngineLoop.Step();
 			Assert.False( mover.moving );
 			Assert.Equal( new Vector3( 1.0f, 0.0f, 0.0f ), mover.transform.position );
 		}
@@ -159,7 +159,7 @@ namespace Elvezo.Tests
 			// Facing +z, a point on -x lies 90 degrees to the left or 270 to the right.
 			shortWay.SpinToPos( 90.0f, -1.0f, 0.0f );
 			longWay.SpinToPos( 90.0f, -1.0f, 0.0f, true, false, true, false );
-			EngineLoop.Step( 60 );
+			for (int i = 0; i < 60; i++) EngineLoop.Step();
 
 			Assert.False( shortWay.spinning );
 			Assert.Equal( 270.0f, shortWay.transform.eulerAngles.y, 1 );

@@ -64,7 +64,7 @@ namespace Elvezo.Tests
 			Assert.Equal(0.0f, source.volume);
 
 			// The fade-in lasts half a second; a second later the track is at the music volume.
-			EngineLoop.Step(60);
+			for (int i = 0; i < 60; i++) EngineLoop.Step();
 			Assert.Equal(1.0f, source.volume);
 			Assert.Equal(CriAtomSource.Status.Playing, source.status);
 			Assert.Equal("bgm_town", SoundManager.CurrentBGM);
@@ -87,7 +87,7 @@ namespace Elvezo.Tests
 			SoundManager.PlayBGM("bgm_town", true, 0.0f, false, 0.5f, true, 0.5f, true);
 			Assert.Equal("bgm_town", SoundManager.LastBGM);
 			Assert.Equal(CriAtomSource.Status.Playing, Sources()[BGM_1].status);
-			EngineLoop.Step(60);
+			for (int i = 0; i < 60; i++) EngineLoop.Step();
 			Assert.Equal(CriAtomSource.Status.Stop, Sources()[BGM_0].status);
 			Assert.Equal(CriAtomSource.Status.Playing, Sources()[BGM_1].status);
 			Assert.NotNull(CriAtom.GetCueSheet("bgm_town"));
@@ -104,7 +104,7 @@ namespace Elvezo.Tests
 			Assert.Equal(CriAtomSource.Status.Playing, Sources()[BGM_1].status);
 			Assert.Equal(CriAtomSource.Status.Playing, Sources()[BGM_0].status);
 
-			EngineLoop.Step(60);
+			for (int i = 0; i < 60; i++) EngineLoop.Step();
 			Assert.Equal(CriAtomSource.Status.Stop, Sources()[BGM_0].status);
 			Assert.Null(CriAtom.GetCueSheet("bgm_town"));
 			Assert.NotNull(CriAtom.GetCueSheet("bgm_field"));
@@ -206,7 +206,7 @@ namespace Elvezo.Tests
 			Assert.Equal(CriAtomExPlayback.Status.Removed, ninth.GetStatus());
 
 			// Once the effects have ended, AudioPlayerCri's next Update returns their sources.
-			EngineLoop.Step(2);
+			for (int i = 0; i < 2; i++) EngineLoop.Step();
 			CriAtomExPlayback later = SoundManager.Play3DSE(CueSheetSE.SE_BTL_OPERAT_DECIDE, ref position);
 			Assert.Equal(CriAtomExPlayback.Status.Playing, later.GetStatus());
 		}

@@ -265,11 +265,11 @@ namespace Elvezo.Tests
 			fade.Initialize();
 
 			fade.StartCoroutine(fade.ColorAlphaFadeCoroutine(0.3f, new Color(0f, 0f, 0f, 0f), 1));
-			EngineLoop.Step(2);
+			for (int i = 0; i < 2; i++) EngineLoop.Step();
 			Assert.True(fade.fading);
 			Assert.InRange(group.alpha, 0.01f, 0.99f);
 
-			EngineLoop.Step(60);
+			for (int i = 0; i < 60; i++) EngineLoop.Step();
 			Assert.False(fade.fading);
 			Assert.Equal(1f, group.alpha);
 		}
@@ -284,12 +284,12 @@ namespace Elvezo.Tests
 			fade.Initialize();
 
 			fade.StartCoroutine(fade.FadeOutCoroutine(0.1f, Color.white));
-			EngineLoop.Step(30);
+			for (int i = 0; i < 30; i++) EngineLoop.Step();
 			Assert.True(fade.BlackOut);
 			Assert.Equal(new Color(1f, 1f, 1f, 1f), image.color);
 
 			fade.StartCoroutine(fade.FadeInCoroutine(0.1f));
-			EngineLoop.Step(30);
+			for (int i = 0; i < 30; i++) EngineLoop.Step();
 			Assert.False(fade.BlackOut);
 			Assert.Equal(0f, image.color.a);
 		}

@@ -28,6 +28,9 @@ namespace UnityEngine
             frameCount++;
             Time.Advance();
 
+            // The fixed step reads fixedDeltaTime as deltaTime, as in Unity.
+            float frameDeltaTime = Time.m_DeltaTime;
+            Time.m_DeltaTime = Time.fixedDeltaTime;
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
             {
                 Time.fixedTime += Time.fixedDeltaTime;
@@ -38,6 +41,7 @@ namespace UnityEngine
                 Physics.UpdateTriggers();
                 ResumeCoroutines(Coroutine.Phase.FixedUpdate);
             }
+            Time.m_DeltaTime = frameDeltaTime;
 
             foreach (MonoBehaviour mb in Behaviours())
             {
@@ -71,16 +75,6 @@ namespace UnityEngine
             foreach (AsyncOperation op in operations.ToArray()) op.Progress();
             RunDestroyQueue();
             Input.EndFrame();
-            return !quit;
-        }
-
-        /// <summary>Runs several frames; stops early and returns false when the loop has ended.</summary>
-        public static bool Step(int frames)
-        {
-            for (int i = 0; i < frames; i++)
-            {
-                if (!Step()) return false;
-            }
             return !quit;
         }
 
@@ -647,7 +641,7 @@ namespace UnityEngine
     {
         static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         static float m_Time;
-        static float m_DeltaTime;
+        internal static float m_DeltaTime;
         internal static float fixedTime;
         internal const float fixedDeltaTime = 0.02f;
 
