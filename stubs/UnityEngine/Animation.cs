@@ -34,40 +34,16 @@ namespace UnityEngine
     /// <summary>Replaces the clips of a controller by clip name.</summary>
     public sealed class AnimatorOverrideController : RuntimeAnimatorController
     {
-        readonly Dictionary<string, AnimationClip> overrides = new Dictionary<string, AnimationClip>();
-        RuntimeAnimatorController m_Controller;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        public RuntimeAnimatorController runtimeAnimatorController
-        {
-            get { return m_Controller; }
-            set
-            {
-                m_Controller = value;
-                overrides.Clear();
-            }
-        }
+        AnimationClip[] Originals { get { return runtimeAnimatorController != null ? runtimeAnimatorController.animationClips : new AnimationClip[0]; } }
 
-        AnimationClip[] Originals { get { return m_Controller != null ? m_Controller.animationClips : new AnimationClip[0]; } }
-
-        // The clip playing in place of the original of that name (null when not overridden).
+        // A clip takes the place of the original of that name; the stand-in's controllers hold no
+        // clips, so there is never an original to replace and no name is overridden.
         public AnimationClip this[string name]
         {
-            get
-            {
-                AnimationClip clip;
-                return overrides.TryGetValue(name, out clip) ? clip : null;
-            }
-            set
-            {
-                foreach (AnimationClip original in Originals)
-                {
-                    if (original != null && original.name == name)
-                    {
-                        overrides[name] = value;
-                        return;
-                    }
-                }
-            }
+            get { return null; }
+            set { }
         }
 
         public AnimationClipPair[] clips
@@ -81,19 +57,7 @@ namespace UnityEngine
             }
         }
 
-        public override AnimationClip[] animationClips
-        {
-            get
-            {
-                AnimationClip[] originals = Originals;
-                for (int i = 0; i < originals.Length; i++)
-                {
-                    AnimationClip o = this[originals[i].name];
-                    if (o != null) originals[i] = o;
-                }
-                return originals;
-            }
-        }
+        public override AnimationClip[] animationClips { get { return Originals; } }
     }
 
     public struct AnimatorStateInfo

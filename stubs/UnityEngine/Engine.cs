@@ -14,7 +14,7 @@ namespace UnityEngine
 
         public static string dataPath { get { return Path.Combine(Directory.GetCurrentDirectory(), "Assets").Replace('\\', '/'); } }
         public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
-        public static string persistentDataPath { get { return Path.Combine(Directory.GetCurrentDirectory(), "PersistentData").Replace('\\', '/'); } }
+        internal static string persistentDataPath { get { return Path.Combine(Directory.GetCurrentDirectory(), "PersistentData").Replace('\\', '/'); } }
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
 
@@ -115,7 +115,7 @@ namespace UnityEngine
 
     public struct Resolution
     {
-        public int height { get; set; }
+        public int height { get; internal set; }
     }
 
     /// <summary>
@@ -129,7 +129,7 @@ namespace UnityEngine
 
         public static int width { get { return m_Width; } }
         public static int height { get { return m_Height; } }
-        public static bool fullScreen { get; set; }
+        public static bool fullScreen { get; private set; }
         public static Resolution currentResolution { get { return new Resolution { height = 1080 }; } }
 
         public static void SetResolution(int width, int height, bool fullscreen)
@@ -448,7 +448,7 @@ namespace UnityEngine
 namespace UnityEngine.Profiling
 {
     // The game's files name this namespace; it holds Unity's memory sampler, which the game does not call.
-    public sealed class Recorder
+    internal sealed class Recorder
     {
         Recorder() { }
     }
@@ -457,7 +457,7 @@ namespace UnityEngine.Profiling
 namespace UnityEngine.SceneManagement
 {
     // The game's files name this namespace; its scene calls go through Application.LoadLevel*.
-    public enum LoadSceneMode
+    internal enum LoadSceneMode
     {
         Single = 0,
         Additive = 1,

@@ -328,13 +328,13 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width { get; set; }
-        public int height { get; set; }
+        public int width { get; internal set; }
+        public int height { get; internal set; }
         public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
     }
 
-    /// <summary>A texture whose pixels are kept in memory; EncodeToPNG writes them as a PNG file image.</summary>
+    /// <summary>A texture whose pixels are kept in memory.</summary>
     public sealed class Texture2D : Texture
     {
         Color[] pixels;
@@ -403,58 +403,15 @@ namespace UnityEngine
 
         public void Apply() { }
 
-        // The pixels in the texture's format, followed by each smaller mip level when there is a mip chain.
+        // A buffer of the texture's byte size (the top level only), as nothing reads its contents.
         public byte[] GetRawTextureData()
         {
-            List<byte> data = new List<byte>();
-            Color[] level = pixels;
-            int w = width, h = height;
-            for (int mip = 0; mip < mipmapCount; mip++)
-            {
-                foreach (Color c in level) Encode(c, data);
-                int nw = Math.Max(1, w / 2), nh = Math.Max(1, h / 2);
-                Color[] next = new Color[nw * nh];
-                for (int y = 0; y < nh; y++)
-                {
-                    for (int x = 0; x < nw; x++)
-                    {
-                        int sx = Math.Min(x * 2, w - 1), sy = Math.Min(y * 2, h - 1);
-                        int sx1 = Math.Min(sx + 1, w - 1), sy1 = Math.Min(sy + 1, h - 1);
-                        Color c00 = level[sy * w + sx], c01 = level[sy * w + sx1], c10 = level[sy1 * w + sx], c11 = level[sy1 * w + sx1];
-                        next[y * nw + x] = new Color(
-                            (c00.r + c01.r + c10.r + c11.r) / 4f, (c00.g + c01.g + c10.g + c11.g) / 4f,
-                            (c00.b + c01.b + c10.b + c11.b) / 4f, (c00.a + c01.a + c10.a + c11.a) / 4f);
-                    }
-                }
-                level = next;
-                w = nw;
-                h = nh;
-            }
-            return data.ToArray();
+            int bytesPerPixel = format == TextureFormat.Alpha8 ? 1 : format == TextureFormat.RGBA4444 ? 2 : format == TextureFormat.RGB24 ? 3 : 4;
+            return new byte[width * height * bytesPerPixel];
         }
 
-        void Encode(Color c, List<byte> data)
-        {
-            Color32 c32 = c;
-            switch (format)
-            {
-                case TextureFormat.Alpha8:
-                    data.Add(c32.a);
-                    break;
-                case TextureFormat.RGB24:
-                    data.Add(c32.r); data.Add(c32.g); data.Add(c32.b);
-                    break;
-                case TextureFormat.RGBA4444:
-                    data.Add((byte)((c32.r & 0xF0) | (c32.g >> 4)));
-                    data.Add((byte)((c32.b & 0xF0) | (c32.a >> 4)));
-                    break;
-                default:
-                    data.Add(c32.r); data.Add(c32.g); data.Add(c32.b); data.Add(c32.a);
-                    break;
-            }
-        }
-
-        public byte[] EncodeToPNG() { return PngWriter.Encode(width, height, pixels); }
+        // No image encoder: only the debug capture calls this, and the stand-in never makes a capture.
+        public byte[] EncodeToPNG() { return new byte[0]; }
     }
 
     public sealed class RenderTexture : Texture
@@ -469,9 +426,9 @@ namespace UnityEngine
             this.format = format;
         }
 
-        public static RenderTexture active { get; set; }
+        public static RenderTexture active { get; internal set; }
 
-        public RenderTextureFormat format { get; set; }
+        public RenderTextureFormat format { get; }
 
         public bool Create()
         {
@@ -503,19 +460,19 @@ namespace UnityEngine
         List<int[]> subMeshes = new List<int[]> { new int[0] };
 
         public Vector3[] vertices { get; set; } = new Vector3[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
-        public Color[] colors { get; set; } = new Color[0];
+        public Vector3[] normals { get; private set; } = new Vector3[0];
+        public Color[] colors { get; private set; } = new Color[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Vector2[] uv2 { get; set; } = new Vector2[0];
-        public Vector2[] uv3 { get; set; } = new Vector2[0];
+        public Vector2[] uv3 { get; private set; } = new Vector2[0];
         public Vector2[] uv4 { get; set; } = new Vector2[0];
-        public Bounds bounds { get; set; }
+        public Bounds bounds { get; private set; }
         public int vertexCount { get { return vertices.Length; } }
 
         public int subMeshCount
         {
             get { return subMeshes.Count; }
-            set
+            private set
             {
                 while (subMeshes.Count < value) subMeshes.Add(new int[0]);
                 if (subMeshes.Count > value) subMeshes.RemoveRange(value, subMeshes.Count - value);
@@ -645,7 +602,7 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public int lightmapIndex { get; set; } = -1;
         public Vector4 lightmapScaleOffset { get; set; } = new Vector4(1f, 1f, 0f, 0f);
-        public int realtimeLightmapIndex { get; set; } = -1;
+        public int realtimeLightmapIndex { get; } = -1;
         public Vector4 realtimeLightmapScaleOffset { get; set; } = new Vector4(1f, 1f, 0f, 0f);
         public bool receiveShadows { get; set; } = true;
         public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
@@ -732,7 +689,7 @@ namespace UnityEngine
 
         public float emissionRate { get; set; } = 10f;
         public bool loop { get; set; } = true;
-        public bool playOnAwake { get; set; } = true;
+        public bool playOnAwake { get; } = true;
         public float playbackSpeed { get; set; } = 1f;
         public float startSize { get; set; } = 1f;
         public float startSpeed { get; set; } = 5f;
@@ -786,14 +743,14 @@ namespace UnityEngine
 
     public sealed class LightmapData
     {
-        public Texture2D lightmapFar { get; set; }
-        public Texture2D lightmapNear { get; set; }
+        public Texture2D lightmapFar { get; }
+        public Texture2D lightmapNear { get; }
     }
 
     public static class LightmapSettings
     {
         public static LightProbes lightProbes { get; set; }
-        public static LightmapData[] lightmaps { get; set; } = new LightmapData[0];
+        public static LightmapData[] lightmaps { get; } = new LightmapData[0];
     }
 
     public static class RenderSettings
@@ -855,82 +812,6 @@ namespace UnityEngine
                 if (p.GetDistanceToPoint(bounds.center) < -r) return false;
             }
             return true;
-        }
-    }
-
-    /// <summary>PNG writer for Texture2D.EncodeToPNG (8-bit RGBA, rows bottom-up in the texture).</summary>
-    static class PngWriter
-    {
-        static readonly uint[] crcTable = MakeCrcTable();
-
-        static uint[] MakeCrcTable()
-        {
-            uint[] table = new uint[256];
-            for (uint n = 0; n < 256; n++)
-            {
-                uint c = n;
-                for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
-                table[n] = c;
-            }
-            return table;
-        }
-
-        internal static byte[] Encode(int width, int height, Color[] pixels)
-        {
-            System.IO.MemoryStream raw = new System.IO.MemoryStream();
-            for (int y = height - 1; y >= 0; y--)
-            {
-                raw.WriteByte(0);
-                for (int x = 0; x < width; x++)
-                {
-                    Color32 c = pixels[y * width + x];
-                    raw.WriteByte(c.r);
-                    raw.WriteByte(c.g);
-                    raw.WriteByte(c.b);
-                    raw.WriteByte(c.a);
-                }
-            }
-            System.IO.MemoryStream compressed = new System.IO.MemoryStream();
-            using (System.IO.Compression.ZLibStream z = new System.IO.Compression.ZLibStream(compressed, System.IO.Compression.CompressionLevel.Optimal, true))
-            {
-                raw.Position = 0;
-                raw.CopyTo(z);
-            }
-            System.IO.MemoryStream png = new System.IO.MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-            byte[] header = new byte[13];
-            WriteBigEndian(header, 0, (uint)width);
-            WriteBigEndian(header, 4, (uint)height);
-            header[8] = 8;
-            header[9] = 6;
-            Chunk(png, "IHDR", header);
-            Chunk(png, "IDAT", compressed.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        static void Chunk(System.IO.Stream s, string type, byte[] data)
-        {
-            byte[] len = new byte[4];
-            WriteBigEndian(len, 0, (uint)data.Length);
-            s.Write(len, 0, 4);
-            byte[] typeAndData = new byte[4 + data.Length];
-            for (int i = 0; i < 4; i++) typeAndData[i] = (byte)type[i];
-            Array.Copy(data, 0, typeAndData, 4, data.Length);
-            s.Write(typeAndData, 0, typeAndData.Length);
-            uint crc = 0xFFFFFFFFu;
-            foreach (byte b in typeAndData) crc = crcTable[(crc ^ b) & 0xFF] ^ (crc >> 8);
-            byte[] crcBytes = new byte[4];
-            WriteBigEndian(crcBytes, 0, crc ^ 0xFFFFFFFFu);
-            s.Write(crcBytes, 0, 4);
-        }
-
-        static void WriteBigEndian(byte[] b, int at, uint v)
-        {
-            b[at] = (byte)(v >> 24);
-            b[at + 1] = (byte)(v >> 16);
-            b[at + 2] = (byte)(v >> 8);
-            b[at + 3] = (byte)v;
         }
     }
 }

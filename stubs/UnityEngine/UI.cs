@@ -23,7 +23,7 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public Camera worldCamera { get; set; }
+        public Camera worldCamera { get; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
     }
@@ -81,7 +81,7 @@ namespace UnityEngine.EventSystems
     /// <summary>Keeps the selected object; the enabled event system is the current one.</summary>
     public sealed class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
+        public static EventSystem current { get; private set; }
 
         GameObject m_Selected;
 
@@ -130,21 +130,9 @@ namespace UnityEngine.UI
         // The canvas that would rebuild the vertices is not part of the stand-in.
         public void SetVerticesDirty() { }
 
-        // A quad over the rectangle in the graphic's colour.
         protected virtual void OnPopulateMesh(VertexHelper vh)
         {
             vh.Clear();
-            RectTransform rt = rectTransform;
-            if (rt == null) return;
-            Rect r = rt.rect;
-            Vector3[] corners =
-            {
-                new Vector3(r.x, r.y, 0f), new Vector3(r.x, r.y + r.height, 0f), new Vector3(r.x + r.width, r.y + r.height, 0f),
-                new Vector3(r.x + r.width, r.y + r.height, 0f), new Vector3(r.x + r.width, r.y, 0f), new Vector3(r.x, r.y, 0f),
-            };
-            List<UIVertex> tris = new List<UIVertex>();
-            foreach (Vector3 c in corners) tris.Add(new UIVertex { position = c, color = m_Color });
-            vh.AddUIVertexTriangleStream(tris);
         }
     }
 
@@ -233,7 +221,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; } }
+        public Graphic placeholder { get { return m_Placeholder; } }
     }
 
     public class ScrollRect : UIBehaviour
@@ -242,14 +230,14 @@ namespace UnityEngine.UI
         [SerializeField] Scrollbar m_VerticalScrollbar;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public Scrollbar verticalScrollbar { get { return m_VerticalScrollbar; } set { m_VerticalScrollbar = value; } }
+        public Scrollbar verticalScrollbar { get { return m_VerticalScrollbar; } }
     }
 
     public class GridLayoutGroup : UIBehaviour
     {
         [SerializeField] int m_ConstraintCount = 2;
 
-        public int constraintCount { get { return m_ConstraintCount; } set { m_ConstraintCount = Math.Max(1, value); } }
+        public int constraintCount { get { return m_ConstraintCount; } }
     }
 
     [RequireComponent(typeof(Canvas))]
@@ -265,7 +253,7 @@ namespace UnityEngine.UI
         [SerializeField] float m_ScaleFactor = 1f;
 
         public ScaleMode uiScaleMode { get { return m_UiScaleMode; } set { m_UiScaleMode = value; } }
-        public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
+        public Vector2 referenceResolution { get { return m_ReferenceResolution; } }
         public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = Math.Max(0.01f, value); } }
     }
 }
