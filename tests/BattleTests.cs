@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using Elvezo;
 using UnityEngine;
 using Xunit;
@@ -58,16 +57,7 @@ namespace Elvezo.Tests
 			BattleActionSequenceData seq = new BattleActionSequenceData();
 			seq.id = SKILL_ID;
 			seq.eventTimingList = new List<BattleActionEventTiming>(timings);
-			SetTable("battleActionSequenceParameter", new Dictionary<int, BattleActionSequenceData> { { SKILL_ID, seq } });
-		}
-
-		/// <summary>
-		/// Puts a table into ParameterManager, as Unpack leaves it.
-		/// </summary>
-		private static void SetTable(string name, object table)
-		{
-			ParameterManager pm = SingletonMonoBehaviour<ParameterManager>.Instance;
-			pm.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pm, table);
+			CommonTests.SetTable("battleActionSequenceParameter", new Dictionary<int, BattleActionSequenceData> { { SKILL_ID, seq } });
 		}
 
 		private static BattleCharacter Chara(string name)
@@ -155,8 +145,8 @@ namespace Elvezo.Tests
 			col.colParam.life = -1.0f;
 			col.ctrlParamList = new List<CollisionControlParameter>();
 			col.manageParamList = new List<CollisionManageParameter>();
-			SetTable("battleCollisionParameter", new Dictionary<int, BattleCollisionData> { { COLLISION_ID, col } });
-			SetTable("skillDataParameter", new Dictionary<int, SkillData>());
+			CommonTests.SetTable("battleCollisionParameter", new Dictionary<int, BattleCollisionData> { { COLLISION_ID, col } });
+			CommonTests.SetTable("skillDataParameter", new Dictionary<int, SkillData>());
 			SetSequence(Timing(BattleActionSequenceData.TIMING.SKILL_START, null, Method(BattleActionSequenceData.METHOD.CREATE_COLLISION, 0f, COLLISION_ID.ToString())));
 			BattleActionSequence seq = new GameObject("control").AddComponent<BattleActionSequence>();
 
@@ -166,7 +156,7 @@ namespace Elvezo.Tests
 		[Fact]
 		public void SequenceWithoutDataEndsAtOnce()
 		{
-			SetTable("battleActionSequenceParameter", new Dictionary<int, BattleActionSequenceData>());
+			CommonTests.SetTable("battleActionSequenceParameter", new Dictionary<int, BattleActionSequenceData>());
 			BattleActionSequence seq = new GameObject("control").AddComponent<BattleActionSequence>();
 
 			Run run = Start(seq, Action(Chara("user"), Chara("target")));

@@ -37,7 +37,10 @@ namespace Elvezo.Tests
 			EngineLoop.Reset();
 		}
 
-		private static void SetTable(string name, object value)
+		/// <summary>
+		/// Puts a table into ParameterManager, as Unpack leaves it.
+		/// </summary>
+		internal static void SetTable(string name, object value)
 		{
 			ParameterManager pm = SingletonMonoBehaviour<ParameterManager>.Instance;
 			typeof(ParameterManager).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pm, value);
