@@ -125,6 +125,39 @@ namespace Elvezo.Tests
 		}
 
 		[Fact]
+		public void BattleExpWithoutTheResultWindowAddsToTheStoredExpAndLevelsUp()
+		{
+			ParameterManager.Initialize().MoveNext();
+			var players = new Dictionary<int, PlayerCharacter>();
+			var levels = new Dictionary<int, List<CharacterLvParameter>>();
+			for (int id = 1; id <= 7; ++id)
+			{
+				MarshalPlayerCharacter m = new MarshalPlayerCharacter();
+				m.id = id;
+				players.Add(id, new PlayerCharacter());
+				players[id].SetParameter(m);
+				CharacterLvParameter lv1 = new CharacterLvParameter { id = id, lv = 1, needExp = 10 };
+				CharacterLvParameter lv2 = new CharacterLvParameter { id = id, lv = 2, needExp = 20 };
+				levels.Add(id, new List<CharacterLvParameter> { lv1, lv2 });
+			}
+			SetTable("playerCharacterParameter", players);
+			SetTable("characterLvParameter", levels);
+			ParameterManager.CreateCharacterParameter();
+			Common.AddFieldMember(1);
+			CharacterParameter chara = ParameterManager.GetCharacterParameter(1);
+			chara.charaStatus.exp = 6;
+
+			BattleResultData result = new BattleResultData();
+			result.exp = 5;
+			result.expBonus = 1;
+			GuiManager.SimpleResult_Field(result);
+
+			// 6 held + 6 won = 12: level 2 takes 10 of it.
+			Assert.Equal((short)2, chara.charaStatus.baseStatus.lv);
+			Assert.Equal(2, chara.charaStatus.exp);
+		}
+
+		[Fact]
 		public void EventFlagsByNameAreKeptInTheSaveState()
 		{
 			Common.SetEventFlag("FLAG_04201_01", true);

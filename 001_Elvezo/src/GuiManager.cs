@@ -3487,7 +3487,8 @@ namespace Elvezo
 				CharacterParameter c = ParameterManager.GetCharacterParameter(ParameterManager.FieldMember[i]);
                  if (c == null) continue;
 
-                Common.CheckLvUp(c.charaStatus.baseStatus.id, c.charaStatus.baseStatus.lv, resultData.exp + resultData.expBonus);
+                c.charaStatus.exp += resultData.exp + resultData.expBonus;
+                Common.CheckLvUp(c.charaStatus.baseStatus.id, c.charaStatus.baseStatus.lv, c.charaStatus.exp);
 			}
 
             for (int i = 0; i < BattleManager.GetBattleItemList.Count; i++)
