@@ -46,6 +46,23 @@ namespace Elvezo.Tests
 			typeof(ParameterManager).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pm, value);
 		}
 
+		/// <summary>
+		/// The seven player records, as Unpack leaves them, and the roster built from them.
+		/// </summary>
+		internal static void CreatePlayers()
+		{
+			var players = new Dictionary<int, PlayerCharacter>();
+			for (int id = 1; id <= 7; ++id)
+			{
+				MarshalPlayerCharacter m = new MarshalPlayerCharacter();
+				m.id = id;
+				players.Add(id, new PlayerCharacter());
+				players[id].SetParameter(m);
+			}
+			SetTable("playerCharacterParameter", players);
+			ParameterManager.CreateCharacterParameter();
+		}
+
 		[Fact]
 		public void MoneyIsKeptInTheSaveStateAndClamped()
 		{
@@ -128,21 +145,15 @@ namespace Elvezo.Tests
 		public void BattleExpWithoutTheResultWindowAddsToTheStoredExpAndLevelsUp()
 		{
 			ParameterManager.Initialize().MoveNext();
-			var players = new Dictionary<int, PlayerCharacter>();
 			var levels = new Dictionary<int, List<CharacterLvParameter>>();
 			for (int id = 1; id <= 7; ++id)
 			{
-				MarshalPlayerCharacter m = new MarshalPlayerCharacter();
-				m.id = id;
-				players.Add(id, new PlayerCharacter());
-				players[id].SetParameter(m);
 				CharacterLvParameter lv1 = new CharacterLvParameter { id = id, lv = 1, needExp = 10 };
 				CharacterLvParameter lv2 = new CharacterLvParameter { id = id, lv = 2, needExp = 20 };
 				levels.Add(id, new List<CharacterLvParameter> { lv1, lv2 });
 			}
-			SetTable("playerCharacterParameter", players);
 			SetTable("characterLvParameter", levels);
-			ParameterManager.CreateCharacterParameter();
+			CreatePlayers();
 			Common.AddFieldMember(1);
 			CharacterParameter chara = ParameterManager.GetCharacterParameter(1);
 			chara.charaStatus.exp = 6;

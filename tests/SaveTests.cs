@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Elvezo;
@@ -31,18 +30,7 @@ namespace Elvezo.Tests
 			// As GameManager starts a game: the held-item records get their empty names.
 			ItemManager.Initialize();
 
-			// The seven player records, as Unpack leaves them, and the roster built from them.
-			var players = new Dictionary<int, PlayerCharacter>();
-			for (int id = 1; id <= 7; ++id)
-			{
-				MarshalPlayerCharacter m = new MarshalPlayerCharacter();
-				m.id = id;
-				players.Add(id, new PlayerCharacter());
-				players[id].SetParameter(m);
-			}
-			typeof(ParameterManager).GetField("playerCharacterParameter", BindingFlags.Instance | BindingFlags.NonPublic)
-				.SetValue(SingletonMonoBehaviour<ParameterManager>.Instance, players);
-			ParameterManager.CreateCharacterParameter();
+			CommonTests.CreatePlayers();
 
 			// The floor the party stands on, as a scene change leaves it.
 			FloorDataInfo floor = new FloorDataInfo();
