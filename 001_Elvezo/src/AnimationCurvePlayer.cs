@@ -61,9 +61,11 @@ public class AnimationCurvePlayer {
 				break;
 			case WrapMode.PingPong:
 				loop[i] = true;
-				// PingPong doubles the span: keys from 0 to 2 give an end of 4, and Evaluate
-				// mirrors the part past the last key.
-				endTime += (endTime - startTime);
+				// Only a post-wrap PingPong doubles the span: keys from 0 to 2 give an end of 4, and
+				// Evaluate mirrors the part past the last key.
+				if (i == 1) {
+					endTime += (endTime - startTime);
+				}
 				break;
 			}
 		}
