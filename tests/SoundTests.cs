@@ -133,6 +133,20 @@ namespace Elvezo.Tests
 			Assert.Equal(CriAtomSource.Status.Playing, Sources()[BGM_0].status);
 		}
 
+		[Fact]
+		public void BgmPausedWithAFadeOutResumesAtTheMusicVolume()
+		{
+			SoundManager.PlayBGM("bgm_town", true, 0.0f, false);
+			EngineLoop.Step();
+			SoundManager.PauseBGM(0.5f);
+			for (int i = 0; i < 60; i++) EngineLoop.Step();
+			Assert.True(Sources()[BGM_0].IsPaused());
+
+			SoundManager.ResumeBGM();
+			Assert.False(Sources()[BGM_0].IsPaused());
+			Assert.Equal(1.0f, Sources()[BGM_0].volume);
+		}
+
 		#endregion
 
 		#region SE

@@ -30,7 +30,7 @@ namespace Elvezo
         private bool pauseBGM;
 
         /// <summary>
-        /// Index of the BGM source that a fade-in coroutine is currently ramping, or -1.
+        /// Index of the BGM source that a fade-in coroutine is waiting to start or ramping, or -1.
         /// SetVolumeBGM skips this source so it does not override the ramp.
         /// </summary>
         private int fadeInBgmIndex = -1;
@@ -163,10 +163,11 @@ namespace Elvezo
             {
                 for(int i = 0; i < atomSource3DSE.Length; i++)
                 {
-                    // Returns a 3D source to the pool once its playback finishes. A source that
-                    // never plays stays marked used until StopSE returns it.
+                    // Returns a 3D source to the pool once its playback finishes, stops or fails.
                     if(atomSource3DSE[i].used &&
-                            atomSource3DSE[i].atomSource.status == CriAtomSource.Status.PlayEnd)
+                            (atomSource3DSE[i].atomSource.status == CriAtomSource.Status.PlayEnd ||
+                             atomSource3DSE[i].atomSource.status == CriAtomSource.Status.Stop ||
+                             atomSource3DSE[i].atomSource.status == CriAtomSource.Status.Error))
                     {
                         SinkAtomSource3D(i);
                     }
@@ -344,7 +345,10 @@ namespace Elvezo
                 if(ins.atomSourceBGM[i].status == CriAtomSource.Status.PrePlaying)
                 {
                     ins.atomSourceBGM[i].Stop();
-                    RemoveCueSheet(i);
+                    if(ins.atomSourceBGM[i].cueSheet != cueSheetName)
+                    {
+                        RemoveCueSheet(i);
+                    }
                     continue;
                 }
 
@@ -359,7 +363,10 @@ namespace Elvezo
                         break;
                     }
                     ins.atomSourceBGM[i].Stop();
-                    RemoveCueSheet(i);
+                    if(ins.atomSourceBGM[i].cueSheet != cueSheetName)
+                    {
+                        RemoveCueSheet(i);
+                    }
                 }
             }
 
@@ -397,7 +404,7 @@ namespace Elvezo
             for(int i = 0; i < ins.atomSourceBGM.Length; i++)
             {
                 // Sources not audibly playing are stopped at once, and their cue sheet is released
-                // unless the other source still plays the same cue.
+                // unless the other source still plays from the same cue sheet.
                 if(fadeOut && fadeOutTime > 0.0f && ins.atomSourceBGM[i].status == CriAtomSource.Status.Playing)
                 {
                     ins.StartCoroutine(ins.FadeOutBgmCoroutine(i, fadeOutTime));
@@ -450,6 +457,10 @@ namespace Elvezo
                         // that was just resumed.
                         ins.StartCoroutine(ins.FadeInBgmCoroutine(i, true, fadeInTime, 0.0f, true));
                     }
+                    else if(i != ins.fadeInBgmIndex && i != ins.fadeOutBgmIndex)
+                    {
+                        atomSource.volume = volumeBGM;
+                    }
                 }
             }
 
@@ -481,6 +492,8 @@ namespace Elvezo
         /// </summary>
         private IEnumerator FadeInBgmCoroutine(int sourceIndex, bool fadeIn, float fadeInTime, float delay, bool bPause = false)
         {
+            fadeInBgmIndex = sourceIndex;
+
             // ディレイ
             if(delay > 0.0f)
             {
@@ -510,7 +523,6 @@ namespace Elvezo
             // フェードイン
             if(fadeIn && fadeInTime > 0.0f && volumeBGM > 0.0f)
             {
-                fadeInBgmIndex = sourceIndex;
 
                 // Fixed at the start, so a SetVolumeBGM during the ramp applies only at the final
                 // assignment below.
@@ -583,22 +595,23 @@ namespace Elvezo
         }
 
         /// <summary>
-        /// The name passed to RemoveCueSheet here is the source's cueName, so cue sheets are
-        /// released by that name. Release is skipped while the other BGM source is still preparing
-        /// or playing the same cue.
+        /// The name passed to RemoveCueSheet here is the source's cueSheet, so cue sheets are
+        /// released by that name. Release is skipped while the other BGM source is waiting to start,
+        /// preparing or playing from the same cue sheet.
         /// </summary>
         static public void RemoveCueSheet(int sourceIndex)
         {
             AudioPlayerCri ins = SingletonMonoBehaviour<AudioPlayerCri>.Instance;
 
-            string removeCueName = ins.atomSourceBGM[sourceIndex].cueName;
+            string removeCueName = ins.atomSourceBGM[sourceIndex].cueSheet;
             bool isRemove = false;
             for(int i = 0; i < ins.atomSourceBGM.Length; i++)
             {
                 if(i != sourceIndex)
                 {
-                    if(removeCueName == ins.atomSourceBGM[i].cueName &&
-                        (ins.atomSourceBGM[i].status == CriAtomSource.Status.PrePlaying ||
+                    if(removeCueName == ins.atomSourceBGM[i].cueSheet &&
+                        (i == ins.fadeInBgmIndex ||
+                         ins.atomSourceBGM[i].status == CriAtomSource.Status.PrePlaying ||
                          ins.atomSourceBGM[i].status == CriAtomSource.Status.Playing))
                     {
                         isRemove = true;

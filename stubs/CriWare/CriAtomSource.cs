@@ -13,6 +13,7 @@ public class CriAtomSource : MonoBehaviour
 		PrePlaying,
 		Playing,
 		PlayEnd,
+		Error,
 	}
 
 	public string cueSheet;
