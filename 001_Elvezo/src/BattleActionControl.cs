@@ -1168,10 +1168,11 @@ namespace Elvezo
 
 		private IEnumerator PhaseShiftAttackCoroutine(BattleCharacter chara, BattleCharacter target, int damage, int index)
 		{
-			// Only two sequence slots exist; attackers with index 2 or higher exit here, but each
-			// was already counted in phaseShiftAttakingNum.
+			// Only two sequence slots exist; attackers with index 2 or higher exit here and
+			// release the count they took in phaseShiftAttakingNum.
 			if (index > 1)
 			{
+				this.phaseShiftAttakingNum--;
 				yield break;
 			}
 
