@@ -789,7 +789,7 @@ namespace Elvezo
                 short maxPriority = overlapElvezoSysData.Max(x => x.priority);
                 List<ElvezoSystemData> maxPriorityElvezoList = overlapElvezoSysData.FindAll(x => x.priority == maxPriority);
                 ElvezoSystemData selectedElvezoData = Common.RandomFromList(maxPriorityElvezoList);
-                useableElvezoList.RemoveAll(x => x != selectedElvezoData);
+                useableElvezoList.RemoveAll(x => !x.isOverlap && x != selectedElvezoData);
             }
 
             return useableElvezoList.Count > 0 ? useableElvezoList : null;
