@@ -1200,11 +1200,11 @@ namespace Elvezo
 			}
 
 			//
-			if(valueParam.isCritical && target.charaParam.HealHpCritical != 0)
+			if(valueParam.isCritical && orgUserChara.charaParam.HealHpCritical != 0)
 			{
 				BattleCommon.HpRecovery(orgUserChara, orgUserChara.charaParam.HealHpCritical, orgUserChara);
 			}
-			if(valueParam.isCritical && target.charaParam.HealMpCritical != 0)
+			if(valueParam.isCritical && orgUserChara.charaParam.HealMpCritical != 0)
 			{
 				BattleCommon.MpRecovery(orgUserChara, orgUserChara.charaParam.HealMpCritical);
 			}
@@ -1339,13 +1339,14 @@ namespace Elvezo
 			{
 				BuffInfo magicReflecInfo = target.charaParam.GetBuffInfo(BUFF_TYPE.MAGIC_REFLEC);
 				realDamage = Mathf.FloorToInt((float)realDamage * (magicReflecInfo.value / 100.0f));
+
+				// カウントアップバフ
+				target.CountUpBuffUpdate(BUFF_TYPE.MAGIC_REFLEC);
+
 				// The reflected damage is redirected to the acting character at a percentage. For
 				// example, value 50 on 100 returns 50. The shield and counter checks below then
 				// run against the user.
 				target = userBattleChara;
-
-				// カウントアップバフ
-				target.CountUpBuffUpdate(BUFF_TYPE.MAGIC_REFLEC);
 			}
 
 			// シールド持ちは仮想HPにダメージを肩代わりさせる
