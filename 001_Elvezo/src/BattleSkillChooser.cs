@@ -563,13 +563,12 @@ namespace Elvezo
                     BUFF_TYPE buffType = SkillBuffList[i];
                     switch (buffType)
                     {
-                        // DEBUFF_CLEAR is rejected if any living enemy has no debuffs at all. So
-                        // it is usable only when every living enemy carries at least one debuff.
+                        // DEBUFF_CLEAR needs at least one living enemy who carries a debuff.
                         case BUFF_TYPE.DEBUFF_CLEAR:
                             if (BattleManager.BattleCharaList.FindIndex(delegate (BattleCharacter x)
                             {
-                                return (x.IsLiveEnemy && x.charaParam.GetDebuffList().Count == 0);
-                            }) >= 0)
+                                return (x.IsLiveEnemy && x.charaParam.GetDebuffList().Count > 0);
+                            }) < 0)
                             {
                                 return false;
                             }
