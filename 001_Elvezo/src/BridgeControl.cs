@@ -22,9 +22,9 @@ namespace Elvezo
         public AnimationCurve curve;
 
         /// <summary>
-        /// Static, so every bridge in the scene shares the last base angle written in Start.
+        /// Base Y angle of this bridge, written in Start.
         /// </summary>
-        private static float baseAngleY;
+        private float baseAngleY;
         /** アニメイベントを利用しているか */
         private bool isAnimationEvent = false;
         /** 回転中か? */
