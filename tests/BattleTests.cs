@@ -286,6 +286,33 @@ namespace Elvezo.Tests
 
 		#endregion
 
+		[Fact]
+		public void SpeedBuffIsAppliedToTheBaseSpeedOnEachRecalculation()
+		{
+			new CommonTests();
+			ParameterManager.Initialize().MoveNext();
+			var levels = new Dictionary<int, List<CharacterLvParameter>>();
+			for (int id = 1; id <= 7; ++id)
+			{
+				levels.Add(id, new List<CharacterLvParameter> { new CharacterLvParameter { id = id, lv = 1, needExp = 10 } });
+			}
+			CommonTests.SetTable("characterLvParameter", levels);
+			CommonTests.CreatePlayers(100);
+			CharacterParameter chara = ParameterManager.GetCharacterParameter(1);
+			chara.BaseMaxHp = 100;
+			CalcParameter.RecalcParameter(chara);
+			chara.Hp = 10;
+			BuffDebuffGlobalData speedUp = new BuffDebuffGlobalData();
+			speedUp.value = 20;
+			speedUp.msgId = "";
+			Assert.True(chara.AddBuff(new BuffInfo(BUFF_TYPE.SPEED_UP_1, ref speedUp)));
+
+			CalcParameter.RecalcParameter(chara);
+			Assert.Equal(80f, chara.ActiveSpeed, 3);
+			CalcParameter.RecalcParameter(chara);
+			Assert.Equal(80f, chara.ActiveSpeed, 3);
+		}
+
 		#region battle state
 
 		[Fact]

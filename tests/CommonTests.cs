@@ -49,13 +49,14 @@ namespace Elvezo.Tests
 		/// <summary>
 		/// The seven player records, as Unpack leaves them, and the roster built from them.
 		/// </summary>
-		internal static void CreatePlayers()
+		internal static void CreatePlayers(short activeSpeed = 0)
 		{
 			var players = new Dictionary<int, PlayerCharacter>();
 			for (int id = 1; id <= 7; ++id)
 			{
 				MarshalPlayerCharacter m = new MarshalPlayerCharacter();
 				m.id = id;
+				m.activeSpeed = activeSpeed;
 				players.Add(id, new PlayerCharacter());
 				players[id].SetParameter(m);
 			}

@@ -735,7 +735,7 @@ namespace Elvezo
                                                          , BUFF_TYPE.ALL_STATUS_UP
                                                          , BUFF_TYPE.ZONE_2);
             // Base speed with the passive speed bonus is applied only when no speed buff is
-            // active. When a speed buff exists, ActiveSpeed keeps its previous value and the block
+            // active. When a speed buff exists, ActiveSpeed starts from BaseActiveSpeed and the block
             // at the speed-up section folds upActiveSpeed into the buff rate instead. This avoids
             // applying the bonus twice.
             if( buffInfoSpeed.IsNullOrEmpty() )
@@ -743,6 +743,10 @@ namespace Elvezo
                 // For example, base 2.0 with upActiveSpeed 25 gives 1.5. Values of 100 or more
                 // give zero or negative here, because this path has no floor.
                 charaParam.ActiveSpeed = charaParam.BaseActiveSpeed - charaParam.BaseActiveSpeed * ((float)skillBonus.upActiveSpeed / 100f);
+            }
+            else
+            {
+                charaParam.ActiveSpeed = charaParam.BaseActiveSpeed;
             }
             charaParam.CanCriticalActiveGaugeUp = skillBonus.canCriticalActiveGaugeUp;
             charaParam.CriticalActiveGaugeValue = skillBonus.upCriticalActiveGauge;
