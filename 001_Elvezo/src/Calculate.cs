@@ -409,7 +409,7 @@ namespace Elvezo
 		}
 
 		/// <summary>
-		/// This overload leaves isSublimateElvezoAttack untouched, so it keeps any value from an
+		/// This overload resets isSublimateElvezoAttack, so no value carries over from an
 		/// earlier use of the same struct.
 		/// </summary>
 		public void Create(BattleCharacter owner, List<BattleCharacter> targetList, List<BattleCharacter> userList, ItemData useItem, ref SkillData itemUseSkillData, int elvezoCharaId)
@@ -436,6 +436,7 @@ namespace Elvezo
 			this.ignoreResource = false;
 			this.useResourceRatio = 100;
 			this.coopOpenuserList = null;
+			this.isSublimateElvezoAttack = false;
 			this.useItemSkillId = 0;
 
 			SkillData selectUseSkill;
