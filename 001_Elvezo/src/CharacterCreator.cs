@@ -409,9 +409,13 @@ namespace Elvezo{
 				{
 					if (objctInfo.uniqueId != "-1" && objctInfo.uniqueId != string.Empty)
 					{
-						// Expects a child with the same name as the model; it is renamed along
+						// A child with the same name as the model, when present, is renamed along
 						// with the root to the unique id.
-						gameObject.transform.FindChild(gameObject.name).name = objctInfo.uniqueId;
+						Transform sameNameChild = gameObject.transform.FindChild(gameObject.name);
+						if (sameNameChild != null)
+						{
+							sameNameChild.name = objctInfo.uniqueId;
+						}
 						gameObject.name = objctInfo.uniqueId;
 					}
 					
