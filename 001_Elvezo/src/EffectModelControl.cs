@@ -109,7 +109,7 @@ namespace Elvezo
             subObject.layer = gameObject.layer;
             subObject.transform.position = transform.position;
             subObject.transform.rotation = transform.rotation;
-            subObject.transform.localScale = transform.localScale;
+            subObject.transform.localScale = Vector3.one;
 
             if(randomFlag)
             {
