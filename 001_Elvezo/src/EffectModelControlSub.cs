@@ -14,6 +14,7 @@ namespace Elvezo
         private Vector3 baseRotation;
         private Vector3 baseScale;
         private bool world = true;
+        private Material instancedMaterial;
 
         public EffectModelControl control;
         public float time;
@@ -63,7 +64,7 @@ namespace Elvezo
         {
             if(control == null) return;
 
-            meshRenderer.enabled = true;
+            if(meshRenderer != null) meshRenderer.enabled = true;
 
             if(world)
             {
@@ -88,9 +89,13 @@ namespace Elvezo
 
             // Accessing .material gives this renderer its own material instance, so each copy's
             // colours stay independent.
-            control.ApplyColor(meshRenderer.material, materialProperty, time);
-            meshRenderer.material.SetFloat(ShaderPropertyID.Get(ShaderPropertyID.ID._EffectUnitAlpha), control.Alpha);
-            control.ApplyUvControl(meshRenderer.material, time);
+            if(meshRenderer != null)
+            {
+                instancedMaterial = meshRenderer.material;
+                control.ApplyColor(meshRenderer.material, materialProperty, time);
+                meshRenderer.material.SetFloat(ShaderPropertyID.Get(ShaderPropertyID.ID._EffectUnitAlpha), control.Alpha);
+                control.ApplyUvControl(meshRenderer.material, time);
+            }
 
             // Checked before advancing time, so the copy draws one frame at the clamped end pose
             // before it is destroyed.
@@ -108,6 +113,10 @@ namespace Elvezo
             if(control != null)
             {
                 control.DecEmitCount();
+            }
+            if(instancedMaterial != null)
+            {
+                Destroy(instancedMaterial);
             }
         }
     }
