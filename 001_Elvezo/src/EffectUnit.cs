@@ -441,7 +441,7 @@ namespace Elvezo
 		/// Draw Layer による数のカウント登録解除
 		/// </summary>
 		private void RemoveDrawLayerNumber() {
-			if (drawLayerNumber[(int)drawLayer].Contains(this)) {
+			if (drawLayerNumber != null && drawLayerNumber[(int)drawLayer].Contains(this)) {
 				drawLayerNumber[(int)drawLayer].Remove(this);
 			}
 		}
