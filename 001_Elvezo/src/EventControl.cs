@@ -304,15 +304,16 @@ namespace Elvezo
             SoundManager.RemoveCueSheet("SE_EVENT");
 
             // end呼び出しで再度次のイベントを呼び出すか(先につけないとendが定義されていない時に呼ばれない)
+            bool startNext = false;
             if(eventEnd == true && !OtherExtention.IsNullOrEmpty( nextFileName ))
             {
                 string previousFile = eventFileName;
                 eventFileName = nextFileName;
                 nextFileName = previousFile;
                 eventEnd = false;
-                // DoEvent starts a new coroutine at once, while this one still goes on to clean up
-                // eventCharacter. That list is shared with the chained event.
-                DoEvent();
+                // The chained event is started only after this one has cleaned up eventCharacter,
+                // which the two events share.
+                startNext = true;
             }
             else
             {
@@ -330,11 +331,15 @@ namespace Elvezo
             eventCharacter.Clear();
             GuiManager.SetMessageYOffsetTop(-5f);
             GuiManager.SetMessageYOffsetBottom(-5f);
+            if (startNext == true)
+            {
+                DoEvent();
+            }
             // GameManager.StartIE runs this load, and this coroutine waits for it before the
             // EventManager is told that the event has ended.
             yield return GameManager.StartIE(ParameterManager.LoadChapterText());
 
-            if( isEventCheck == true )
+            if( isEventCheck == true && startNext == false )
             {
                 EventManager.EndEvent();
             }
@@ -1486,9 +1491,11 @@ namespace Elvezo
 
                 // この一文がないと、一瞬キャラクターがポリフォニックになる bug#19099
                 baseChara.charaColorChanger.SetAlpha(0.0f);
-                // This line uses renderer without the null check made above, so a character
-                // without a CharacterRenderer throws here.
-                renderer.Initialize();
+                // A character without a CharacterRenderer skips this initialization.
+                if (renderer != null)
+                {
+                    renderer.Initialize();
+                }
 
                 gameObject.transform.position = new Vector3(posX, posY, posZ);
                 gameObject.transform.SetEulerAnglesY(angleY);
