@@ -1455,7 +1455,7 @@ namespace Elvezo
                                 bfind = true;
                             }
                             //前のファイル名が一致すればイベント開始
-                            else if (data.terms == SingletonMonoBehaviour<EventManager>.Instance.gameFlow.Value.eventFile)
+                            else if (SingletonMonoBehaviour<EventManager>.Instance.gameFlow != null && data.terms == SingletonMonoBehaviour<EventManager>.Instance.gameFlow.Value.eventFile)
                             {
                                 eventInstance.gameFlow = data;
 
