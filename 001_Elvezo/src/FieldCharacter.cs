@@ -332,7 +332,7 @@ namespace Elvezo
                 if (Physics.Raycast(rayStartPosition, -Vector3.up, out hit, rayDistance, hitGroundLayerMask)) {
                     fResultY = hit.point.y;
                 }
-                movingTransCtrl.MoveToPos(speed, moveToPos.x, moveToPos.y, moveToPos.z, false, true);
+                movingTransCtrl.MoveToPos(speed, moveToPos.x, fResultY, moveToPos.z, false, true);
                 while (movingTransCtrl.moving)
                 {
                     yield return 0;
