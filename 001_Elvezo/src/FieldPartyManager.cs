@@ -939,12 +939,12 @@ namespace Elvezo
 						}));
 						if (gameObject != null) {
 							var v = new Vector3(deleteObject.transform.position.x, deleteObject.transform.position.y, deleteObject.transform.position.z);
-							// This resets pCtrlTmp, the outgoing member whose object is destroyed
-							// below, while the new object keeps its spawn position.
-							pCtrlTmp.ResetPosition(v);
+							// The new member is placed where the outgoing member stood, whose
+							// object is destroyed below.
 							gameObject.transform.parent = FieldPartyManager.Instance.gameObject.transform;
 							PlayerControl pCtrl = gameObject.GetComponent<PlayerControl>();
 							pCtrl.Initialize("Player");
+							pCtrl.ResetPosition(v);
 							FieldPartyManager.Member[i] = pCtrl;
 							
 							if( deleteObject ){
