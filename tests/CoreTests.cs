@@ -209,5 +209,14 @@ namespace Elvezo.Tests
 		}
 
 		#endregion
+
+		[Fact]
+		public void ShiningPointPoolSetUpEndsWhenItsModelsFailToLoad()
+		{
+			// The start's pool setup: the model is missing here, so every creator reports a failure.
+			System.Collections.IEnumerator setUp = GameObjectCacheManager.Initialize();
+			Assert.False( setUp.MoveNext() );
+			Assert.Null( GameObjectCacheManager.ScoopShiningPoint() );
+		}
 	}
 }

@@ -62,6 +62,12 @@ namespace Elvezo
                 }
             ));
             
+            if (cache.gameObject == null)
+            {
+                result(false);
+                yield break;
+            }
+            
             // Pool objects are parented to this manager and kept across scenes so they outlive
             // field changes.
             cache.gameObject.transform.parent = instance.gameObject.transform;
