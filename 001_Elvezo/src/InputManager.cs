@@ -384,10 +384,12 @@ namespace Elvezo {
             isR1Repeat =                Input.GetButton(GetInputName("RightShoulder"));
             // Hold flags for L2/R2 come from the axes above and need the value to pass the limit.
             // Left must be above +StickInputValue, and right must be below -StickInputValue.
-            isL2Repeat = UiCommon.StickInputValue < leftShoulder2;
-            isR2Repeat = -UiCommon.StickInputValue > rightShoulder2;
-            isInputL2 = isInputL2 && (isInputL2 ^ isL2Repeat);
-            isInputR2 = isInputR2 && (isInputR2 ^ isR2Repeat);
+            bool l2Held = UiCommon.StickInputValue < leftShoulder2;
+            bool r2Held = -UiCommon.StickInputValue > rightShoulder2;
+            isInputL2 = l2Held && (l2Held ^ isL2Repeat);
+            isInputR2 = r2Held && (r2Held ^ isR2Repeat);
+            isL2Repeat = l2Held;
+            isR2Repeat = r2Held;
             isInputL3 =				    Input.GetButtonDown(GetInputName("L3"));
             isL3Repeat =                Input.GetButton(GetInputName("L3"));
             isInputR3 =				    Input.GetButtonDown(GetInputName("R3"));
