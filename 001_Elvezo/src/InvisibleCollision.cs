@@ -62,6 +62,9 @@ public class InvisibleCollision : BaseMonoBehaviour{
 		// Disable:の確認
 		if(invalidFlg != "-1" && invalidFlg != string.Empty && EventManager.IsEventFlag(invalidFlg, false)) {
 			col.isTrigger = true;
+			if(gameObject.layer == hitGroundLayer) {
+				gameObject.layer = defaultLayer;
+			}
 			return;
 		}
 		// Enableの確認
