@@ -330,5 +330,17 @@ namespace Elvezo.Tests
 			Assert.Equal(7003, Common.ItemIdToIndex("ITEM_DSH_003"));
 			Assert.Equal(0, Common.ItemIdToIndex("ITEM_CNS_003"));
 		}
+
+		[Fact]
+		public void WeaponsAddedBeyondTheFreeRecordsStopWhenTheRecordsRunOut()
+		{
+			SetTable("itemDataParameter", new Dictionary<int, ItemData> { { 100, Item(100, ITEM_TYPE.WEAPON) } });
+			List<HaveItemInfo> free = SaveDataManager.GetFreeItemList();
+			free.RemoveRange(2, free.Count - 2);
+
+			// Each weapon takes a record of its own: two of the three fit.
+			Assert.NotNull(ItemManager.AddHaveItem(100, 3));
+			Assert.Empty(SaveDataManager.GetFreeItemList());
+		}
 	}
 }

@@ -424,11 +424,12 @@ namespace Elvezo
 			if(itemData.type == ITEM_TYPE.DUMMYSTONE || itemData.type == ITEM_TYPE.WEAPON)
 			{
 				// Weapons and this stone type never stack. Each unit takes its own pooled record
-				// with haveNum 1, so one call with addNum 3 uses three records. There is no null
-				// check on the free record here, unlike the stackable path.
+				// with haveNum 1, so one call with addNum 3 uses three records. When the pool runs
+				// out, the loop stops and the units already added stay.
 				for(ushort i = 0; i < addNum; i++)
 				{
 					HaveItemInfo info = instance.GetFreeItemInfo();
+					if(info == null) break;
 					info.Initialize();
 					info.itemId = itemId;
 					info.haveNum = 1;
