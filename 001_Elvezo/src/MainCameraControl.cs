@@ -664,8 +664,8 @@ public class MainCameraControl : SingletonMonoBehaviour<MainCameraControl> {
 
 		int limitCheck	= 0;
 
-		shakeData.shakeVal.x	= UnityEngine.Random.Range( shakeData.minWidth, shakeData.maxWidth ) * ( signWidth * (-1) );
-		shakeData.shakeVal.z	= UnityEngine.Random.Range( shakeData.minHeight, shakeData.maxHeight ) * ( signHeight * (-1) );
+		shakeData.shakeVal.x	= UnityEngine.Random.Range( shakeData.minWidth, shakeData.maxWidth ) * ( signWidth * 2 - 1 );
+		shakeData.shakeVal.z	= UnityEngine.Random.Range( shakeData.minHeight, shakeData.maxHeight ) * ( signHeight * 2 - 1 );
 
 		// A positive valueRatio widens the ranges up to limitValue. The minimum grows only while
 		// the maximum is under the limit.
