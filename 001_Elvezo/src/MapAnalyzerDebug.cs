@@ -233,6 +233,12 @@ namespace Elvezo
 				if( changeMode )
 				{
 					cameraBackgroundClear = true;
+					if( dummyPlayer == null )
+					{
+						dummyPlayer = new GameObject( "DummyPlayer" );
+						dummyPlayer.tag = "Player";
+						SetDummyPlayerPosition( mapBounds.center );
+					}
 					QualitySettings.vSyncCount = 0;
 					MainCameraControl.CameraLock = false;
 					if( analyzeShader != null )
