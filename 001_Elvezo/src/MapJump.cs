@@ -304,7 +304,7 @@ public class MapJump : BaseObject
 
 		// Near the airship the guard flag stays unset and no scene change starts, leaving the
 		// button to the airship.
-		if(FieldPartyManager.isNearAirShip == false)
+		if(FieldPartyManager.isNearAirShip == false && UiCampManager.IsShowing == false)
 		   MapJumpManager.isMapJump = true;
 		
 		if(UiCampManager.IsShowing == false && 
