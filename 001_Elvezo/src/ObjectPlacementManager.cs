@@ -1077,28 +1077,35 @@ namespace Elvezo
 			GameObject	groupObj		= null;
 			bool		isRelocation	= false;
 
+			isRelocation = IsRelocation(mapJumpGroup.common.id, out groupObj);
+			MapJumpGroupParameter groupScript;
+			if (!isRelocation)
+			{
+				groupScript = groupObj.AddComponent<MapJumpGroupParameter>();
+			}
+			else
+			{
+				groupScript = groupObj.GetComponent<MapJumpGroupParameter>();
+			}
+			groupScript.SetParameter(ref mapJumpGroup, null, null);
+
 			for (Int16 i = 0; i < mapJumpParam.Length; i++)
 			{
 				GameObject mapjump = null;
 
-				isRelocation = IsRelocation(mapJumpGroup.common.id, out groupObj);
-				MapJumpGroupParameter groupScript;
-				if (!isRelocation)
-				{
-					groupScript = groupObj.AddComponent<MapJumpGroupParameter>();
-				}
-				else
-				{
-					groupScript = groupObj.GetComponent<MapJumpGroupParameter>();
-				}
-				groupScript.SetParameter(ref mapJumpGroup, null, null);
-
 				if (isRelocation)
 				{
 					// On relocation the existing child is looked up first, by uniqueId.
-					mapjump = groupObj.transform.FindChild(mapJumpParam[i].uniqueId).gameObject;
+					Transform child = groupObj.transform.FindChild(mapJumpParam[i].uniqueId);
+					if (child != null)
+					{
+						mapjump = child.gameObject;
+					}
 				}
-				mapjump = new GameObject(mapJumpParam[i].uniqueId);
+				if (mapjump == null)
+				{
+					mapjump = new GameObject(mapJumpParam[i].uniqueId);
+				}
 				MapJump mapJumpCtl = mapjump.GetComponent<MapJump>();
 				if (mapJumpCtl == null)
 				{
@@ -1524,16 +1531,17 @@ namespace Elvezo
 				}
 			}
 
-			// This runs after every enemy group exists, so the group parameter registered for the
-			// rare party can be fetched. It relies on partyMembers being in the same order as the
-			// group's enemyParam, which is the order CreateEnemyCoroutine adds them.
+			// This runs after every enemy group has been placed, so the rare party's group
+			// parameter can be fetched; a group that was not placed is skipped. It relies on
+			// partyMembers being in the same order as the group's enemyParam, which is the order
+			// CreateEnemyCoroutine adds them.
 			if (ObjectPlacementManager.placementParameter.isRarePop == true)
 			{
 				string enemyGroupID = ObjectPlacementManager.placementParameter.enemyParameter[ObjectPlacementManager.placementParameter.rarePopPartyIndex].enemyGroup.common.id;
 				EnemyGroupParameter enemyGroupParameter = FieldEnemyManager.GetGroupParameter(enemyGroupID);
 				int enemyId = Common.IntTryParse(ObjectPlacementManager.placementParameter.rarePopBaseEnemyId);
 				EnemyCharacter enemyCharacter = null;
-				if (ParameterManager.GetEnemyCharacter(enemyId, out enemyCharacter))
+				if (enemyGroupParameter != null && ParameterManager.GetEnemyCharacter(enemyId, out enemyCharacter))
 				{
 					// The swapped-in member's exp is three times the replaced enemy's exp. For
 					// example, a base exp of 120 gives 360.
@@ -2058,7 +2066,11 @@ namespace Elvezo
 				GameObject model	= null;
 				if (isRelocation == true)
 				{
-					model	= groupObj.transform.FindChild(savePointParams[i].id).gameObject;
+					Transform child = groupObj.transform.FindChild(savePointParams[i].id);
+					if (child != null)
+					{
+						model	= child.gameObject;
+					}
 				}
 				else
 				{
@@ -2075,6 +2087,12 @@ namespace Elvezo
 							{
 								model	= retModel;
 							}));
+				}
+
+				// A model that failed to load, or is missing on relocation, is skipped.
+				if (model == null)
+				{
+					continue;
 				}
 
 				SavePoint savePointParam = model.GetComponent<SavePoint>();
@@ -2225,9 +2243,9 @@ namespace Elvezo
 					if (transform == null)
 					{
 						// On relocation, uniqueId is tried first and then the plain id.
-						model	= groupObj.transform.FindChild(shiningPointParams[i].id).gameObject;
+						transform	= groupObj.transform.FindChild(shiningPointParams[i].id);
 					}
-					else
+					if (transform != null)
 					{
 						model	= transform.gameObject;
 					}
@@ -2247,6 +2265,12 @@ namespace Elvezo
 					{
 						continue;
 					}
+				}
+
+				// A model that failed to load, or is missing on relocation, is skipped.
+				if (model == null)
+				{
+					continue;
 				}
 
 				ShiningPoint shiningPoint = model.GetComponent<ShiningPoint>();
@@ -2329,9 +2353,9 @@ namespace Elvezo
 					transform = groupObj.transform.FindChild(itemBoxParams[i].uniqueId);
 					if (transform == null)
 					{
-						model	= groupObj.transform.FindChild(itemBoxParams[i].id).gameObject;
+						transform	= groupObj.transform.FindChild(itemBoxParams[i].id);
 					}
-					else
+					if (transform != null)
 					{
 						model	= transform.gameObject;
 					}
@@ -2351,6 +2375,12 @@ namespace Elvezo
 							{
 								model	= retModel;
 							}));
+				}
+
+				// A model that failed to load, or is missing on relocation, is skipped.
+				if (model == null)
+				{
+					continue;
 				}
 
 				ItemBox itemBoxParam = model.GetComponent<ItemBox>();
@@ -2859,7 +2889,7 @@ namespace Elvezo
 			if (groupObj == null)
 			{
 				groupObj = new GameObject(groupID);
-				self.placementID.Add(groupID, groupObj);
+				self.placementID[groupID] = groupObj;
 
 				return false;
 			}
