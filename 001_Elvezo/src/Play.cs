@@ -250,6 +250,9 @@ namespace Elvezo {
                 source.volume = (fadeCount > 0) ? volume * (1.0f / fadeCount) : volume;
                 source.Play();
 
+                if (mAudios[index].Name != null && mAudios[index].Name != name) {
+                    SoundManager.UnusedBGMResource(mAudios[index].Name);
+                }
                 // Init clears any pause or stop reservation left in this slot by an earlier track,
                 // so a reserved stop cannot cut the new clip.
                 mAudios[index].Init();
