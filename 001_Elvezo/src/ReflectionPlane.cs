@@ -109,7 +109,7 @@ namespace Elvezo
                 mesh = new Mesh();
                 mesh.vertices = points;
                 // Two triangles sharing the 1–3 diagonal cover the quad.
-                mesh.triangles = new int[] { 0, 1, 3, 1, 3, 2 };
+                mesh.triangles = new int[] { 0, 3, 1, 1, 3, 2 };
             }
         }
 
