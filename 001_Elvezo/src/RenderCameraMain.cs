@@ -134,7 +134,9 @@ namespace Elvezo
 		}
 		void OnDestroy()
 		{
-			mainCamera = null;
+			if( mainCamera == camera ){
+				mainCamera = null;
+			}
 		}
 		protected override void OnLevelWasLoaded(int level)
 		{
