@@ -115,6 +115,7 @@ namespace Elvezo
 			// 念のためもう一度セットしておく
 			targetTexture = RenderSystem.ShadowTmpBuffer;
 			base.Start();
+			GetShadowLight();
 		}
 		protected override void Update()
 		{
