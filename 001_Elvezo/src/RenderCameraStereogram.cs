@@ -213,7 +213,7 @@ namespace Elvezo {
 			Matrix4x4 it = GetComponent<Camera>().projectionMatrix;
 			// Off-axis shear so both frusta meet at focusLength, which puts objects at that
 			// distance at zero parallax.
-			it[0, 2] = projectionEyeOffset;
+			it[0, 2] = -projectionEyeOffset;
 			GetComponent<Camera>().projectionMatrix = it;
 		}
 		#endregion function
