@@ -136,7 +136,7 @@ namespace Elvezo
 			if( mesh.vertices != null && mesh.vertices.Length > 0 )					mask |= 1 << (int)MeshInputIndex.Vertex;
 			if( mesh.colors != null && mesh.colors.Length > 0 )						mask |= 1 << (int)MeshInputIndex.Color;
 			if( mesh.normals != null && mesh.normals.Length > 0 )					mask |= 1 << (int)MeshInputIndex.Normal;
-			if( mesh.triangles != null && mesh.triangles.Length > 0 )				mask |= 1 << (int)MeshInputIndex.Tangent;
+			if( mesh.tangents != null && mesh.tangents.Length > 0 )					mask |= 1 << (int)MeshInputIndex.Tangent;
 			if( mesh.uv != null && mesh.uv.Length > 0 )								mask |= 1 << (int)MeshInputIndex.Uv;
 			if( mesh.uv2 != null && mesh.uv2.Length > 0 )							mask |= 1 << (int)MeshInputIndex.Uv2;
 			if( mesh.uv3 != null && mesh.uv3.Length > 0 )							mask |= 1 << (int)MeshInputIndex.Uv3;

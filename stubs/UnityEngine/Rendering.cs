@@ -461,6 +461,7 @@ namespace UnityEngine
 
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector3[] normals { get; private set; } = new Vector3[0];
+        public Vector4[] tangents { get; } = new Vector4[0];
         public Color[] colors { get; private set; } = new Color[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Vector2[] uv2 { get; set; } = new Vector2[0];
