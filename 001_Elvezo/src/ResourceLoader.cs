@@ -180,7 +180,12 @@ namespace Elvezo
             var resType = resObj.GetType();
             ResourceData resAsset = new ResourceData(resType, resObj, null);
             // The cache check ran before the wait, so if another load of the same key finished in
-            // the meantime, Add throws here.
+            // the meantime, the entry it stored is returned.
+            if (resources.resDic.ContainsKey(key))
+            {
+                callBack.Call(key, resources.resDic[key].resObj as T, false);
+                yield break;
+            }
             resources.resDic.Add(key, resAsset);
 
             if (resources.cbLoad != null)
@@ -307,7 +312,10 @@ namespace Elvezo
                     }
 
                     // Loadの解除
-                    Resources.UnloadAsset(resAsset.resObj);
+                    if (!(resAsset.resObj is GameObject) && !(resAsset.resObj is Component))
+                    {
+                        Resources.UnloadAsset(resAsset.resObj);
+                    }
 					resAsset.resObj = null;
 					resources.resDic.Remove(key);
 				}
@@ -493,7 +501,7 @@ namespace Elvezo
 					continue;
 				}
 
-				self.fileDataDic.Add(fileName, loadRequest);
+				self.fileDataDic[fileName] = loadRequest;
 			}
 
 			if (compCallBack != null)
@@ -529,6 +537,7 @@ namespace Elvezo
 				// それでもだめなら諦める
 				if (!self.cpkDataDic.TryGetValue(cpkFileName, out cpk))
 				{
+					result = false;
 					if (compCallBack != null)
 					{
 						compCallBack(result, filePathsInCpk);
@@ -598,7 +607,7 @@ namespace Elvezo
 					continue;
 				}
 
-				self.fileDataDic.Add(fileName, loadRequest);
+				self.fileDataDic[fileName] = loadRequest;
 			}
 
 			// CPKの自動開放が指定されている場合は閉じる
