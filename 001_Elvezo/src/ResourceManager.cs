@@ -216,7 +216,7 @@ namespace Elvezo
 
 			// 前回ロードしたキューシートの入れ替え ▼▼▼
 			// 次回に備えて今回ロードのキューを記録しておく
-			ResourceManager.Instance.lastLoadCueSheet = loadCueList;
+			ResourceManager.Instance.lastLoadCueSheet = new List<string>(loadCueList);
 
 			// 前回ロードのキューシートをセット
 			for (int i = 0; i < ResourceManager.Instance.lastLoadCueSheet.Count; i++)
@@ -915,7 +915,7 @@ namespace Elvezo
 							if(resource.isReady == true)
 							{
 								// 終わったら登録
-								self.resourceDictionary.Add(fileName, resource);
+								self.resourceDictionary[fileName] = resource;
 							}
 
 							// キューから削除
@@ -990,7 +990,7 @@ namespace Elvezo
 							resource.bytes = www.bytes;
 						}
 						resource.isReady = true;
-						self.resourceDictionary.Add(fileName, resource);
+						self.resourceDictionary[fileName] = resource;
 						loadSuccess = true;
 					}
 					// The request is disposed on success and on error alike, after the bundle or
@@ -1165,7 +1165,7 @@ namespace Elvezo
 							if (resource.isReady == true)
 							{
 								// 終わったら登録
-								self.resourceDictionary.Add(fileName, resource);
+								self.resourceDictionary[fileName] = resource;
 							}
 
 							// キューから削除
@@ -1254,7 +1254,7 @@ namespace Elvezo
 						// 終わったら登録
 						if(resource.isReady == true)
 						{
-							self.resourceDictionary.Add(fileName, resource);
+							self.resourceDictionary[fileName] = resource;
 						}
 					}
 					www.Dispose();
