@@ -111,6 +111,7 @@ namespace Elvezo
                 if(isStop == true && mAudios[i].PlaySource != null) {
                     mAudios[i].PlaySource.Stop();
                     mAudios[i].Name = null;
+                    mAudios[i].IsPause = false;
                 }
             }
         }
