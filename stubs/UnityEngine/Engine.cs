@@ -200,6 +200,9 @@ namespace UnityEngine
         public static bool GetButtonDown(string buttonName) { return buttons.Contains(buttonName) && !buttonsLastFrame.Contains(buttonName); }
         public static bool GetButtonUp(string buttonName) { return !buttons.Contains(buttonName) && buttonsLastFrame.Contains(buttonName); }
 
+        // No pointer device is attached, so the pointer rests at the screen's origin.
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+
         public static float GetAxis(string axisName)
         {
             float value;

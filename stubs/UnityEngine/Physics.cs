@@ -288,6 +288,12 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
+        // Every layer but Ignore Raycast (2), as Unity's default.
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+        {
+            return Raycast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, ~(1 << 2));
+        }
+
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layermask)
         {
             return Sweep(origin, direction, 0f, maxDistance, layermask).ToArray();

@@ -191,6 +191,26 @@ namespace UnityEngine
             return new Vector3(v.x * pixelWidth + PixelX, v.y * pixelHeight + PixelY, v.z);
         }
 
+        // The first enabled camera tagged MainCamera.
+        public static Camera main
+        {
+            get
+            {
+                foreach (GameObject go in EngineLoop.AllGameObjects())
+                {
+                    Camera cam = go.activeInHierarchy && go.tag == "MainCamera" ? go.GetComponent<Camera>() : null;
+                    if (cam != null && cam.enabled) return cam;
+                }
+                return null;
+            }
+        }
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+            return new Ray(origin, ScreenToWorldPoint(new Vector3(position.x, position.y, farClipPlane)) - origin);
+        }
+
         // Screen x and y with the distance from the camera in z.
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
