@@ -59,6 +59,10 @@ namespace Elvezo.Tests
 			Common.SetEventFlag("FLAG_04201_01", true);
 			ParameterManager.GetCharacterParameter(2).charaStatus.baseStatus.lv = 12;
 			leader.transform.position = new Vector3(3.0f, 0.0f, -4.0f);
+			ShiningPointRepopData spot = new ShiningPointRepopData();
+			spot.getPlayTime = 5000;
+			spot.dropItem.getNum = 3;
+			Common.SetShiningPointRepopData(7, spot);
 
 			Assert.False(SaveDataManager.IsExistSaveData(SLOT));
 			SaveDataManager.Save(SLOT);
@@ -77,6 +81,8 @@ namespace Elvezo.Tests
 			Assert.Equal((short)12, ParameterManager.GetCharacterParameter(2).charaStatus.baseStatus.lv);
 			Assert.Equal("MA_0010_01", SaveDataManager.GetSaveFloor());
 			Assert.Equal(new Vector3(3.0f, 0.0f, -4.0f), SaveDataManager.GetSavePosition());
+			Assert.Equal(5000, Common.GetShiningPointRepopData(7).getPlayTime);
+			Assert.Equal((ushort)3, Common.GetShiningPointRepopData(7).dropItem.getNum);
 		}
 	}
 }

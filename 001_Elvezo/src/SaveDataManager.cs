@@ -3869,6 +3869,15 @@ namespace Elvezo
 
 				// 取得日時
 				Get( ref getPlayTime );
+
+				ItemData item = null;
+				if ( 0 < itemId )
+				{
+					ParameterManager.GetItemData( itemId, out item );
+				}
+				outData.dropItem.item = item;
+				outData.dropItem.getNum = itemNum;
+				outData.getPlayTime = getPlayTime;
 			}
 
 			/// <summary>
