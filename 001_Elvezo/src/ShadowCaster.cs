@@ -11,6 +11,7 @@ namespace Elvezo
         List<Renderer> renderers;
         List<Renderer> renderersAll;
         List<Material> materials;
+        List<Material> instancedMaterials = new List<Material>();
 
         bool isVisible;
         public bool children = true;
@@ -97,9 +98,25 @@ namespace Elvezo
                 }
 
                 bool isSeTouMat = false;
+                foreach (var shared in renderer.sharedMaterials)
+                {
+                    if (shared.GetTag("ElvezoShadow", false, string.Empty) != string.Empty)
+                    {
+                        isSeTouMat = true;
+                        break;
+                    }
+                }
+
+                if (!isSeTouMat)
+                {
+                    continue;
+                }
+
                 // Reading .materials creates per-renderer instances, so the keyword set later
                 // affects only this object.
-                foreach (var mat in renderer.materials)
+                var instanced = renderer.materials;
+                instancedMaterials.AddRange(instanced);
+                foreach (var mat in instanced)
                 {
                     // Any non-empty value of the "ElvezoShadow" tag marks a material as taking
                     // part in the shadow pass.
@@ -192,6 +209,14 @@ namespace Elvezo
         void OnDestroy()
         {
             ShadowLight.RemoveShadowCaster(this);
+            foreach (var mat in instancedMaterials)
+            {
+                if (mat != null)
+                {
+                    Destroy(mat);
+                }
+            }
+            instancedMaterials.Clear();
         }
 
         /// <summary>
