@@ -130,7 +130,7 @@ namespace Elvezo
                     bool    commonFlag  = false;
                     // A renderer counts toward the scene bounds if any of its materials receives
                     // real-time shadows; Ground materials only set the height floor.
-                    foreach( var mtl in renderers[j].materials )
+                    foreach( var mtl in renderers[j].sharedMaterials )
                     {
                         //  一般オブジェシェーダ有効判定
                         if( ShaderDefine.IsEnabled( mtl, ShaderDefine.Category.Common, (ulong)ShaderDefine.Common.RealTimeShadowRecieve ) )
@@ -553,7 +553,7 @@ namespace Elvezo
 
         void Start()
         {
-            
+            UpdateSceneBounds();
         }
 
         void Update()
@@ -648,25 +648,25 @@ namespace Elvezo
                 Vector3     vertex101       = new Vector3( viewBounds.max.x, viewBounds.min.y, viewBounds.max.z );
                 Vector3     vertex011       = new Vector3( viewBounds.min.x, viewBounds.max.y, viewBounds.max.z );
                 Vector3     vertex111       = new Vector3( viewBounds.max.x, viewBounds.max.y, viewBounds.max.z );
-                // The 8 view box corners are transformed by the TRS matrix and their span sets the
-                // ortho size.
-                Bounds      shadowRect      = new Bounds( viewMatrix.MultiplyPoint3x4( vertex000 ), Vector3.zero );
-                shadowRect.Encapsulate( viewMatrix.MultiplyPoint3x4( vertex100 ) );
-                shadowRect.Encapsulate( viewMatrix.MultiplyPoint3x4( vertex010 ) );
-                shadowRect.Encapsulate( viewMatrix.MultiplyPoint3x4( vertex110 ) );
-                shadowRect.Encapsulate( viewMatrix.MultiplyPoint3x4( vertex001 ) );
-                shadowRect.Encapsulate( viewMatrix.MultiplyPoint3x4( vertex101 ) );
-                shadowRect.Encapsulate( viewMatrix.MultiplyPoint3x4( vertex011 ) );
-                shadowRect.Encapsulate( viewMatrix.MultiplyPoint3x4( vertex111 ) );
+                // The 8 view box corners are transformed by the inverse of the TRS matrix and their
+                // span sets the ortho size.
+                Bounds      shadowRect      = new Bounds( invViewMatrix.MultiplyPoint3x4( vertex000 ), Vector3.zero );
+                shadowRect.Encapsulate( invViewMatrix.MultiplyPoint3x4( vertex100 ) );
+                shadowRect.Encapsulate( invViewMatrix.MultiplyPoint3x4( vertex010 ) );
+                shadowRect.Encapsulate( invViewMatrix.MultiplyPoint3x4( vertex110 ) );
+                shadowRect.Encapsulate( invViewMatrix.MultiplyPoint3x4( vertex001 ) );
+                shadowRect.Encapsulate( invViewMatrix.MultiplyPoint3x4( vertex101 ) );
+                shadowRect.Encapsulate( invViewMatrix.MultiplyPoint3x4( vertex011 ) );
+                shadowRect.Encapsulate( invViewMatrix.MultiplyPoint3x4( vertex111 ) );
 
 
-                if( shadowRect.extents.x > shadowRect.extents.z )
+                if( shadowRect.extents.x > shadowRect.extents.y )
                 {
                     cameraSize  = shadowRect.extents.x;
                 }
                 else
                 {
-                    cameraSize  = shadowRect.extents.z;
+                    cameraSize  = shadowRect.extents.y;
                 }
 
                 rendererCount   = 1;
