@@ -132,6 +132,7 @@ namespace Elvezo
 			shiningPointParam.SetUp(ref objParam, comment3);
 
 			gameObject.name = objParam.id;
+			repopIndex = -1;
 			// Only spots with a unique ID keep repop data. A spot still on cooldown is deactivated
 			// before any placement is done.
 			if(objParam.uniqueId != "-1") {
@@ -338,6 +339,10 @@ namespace Elvezo
 		/// <param name="getPlayTime"></param>
 		/// <param name="dropItem"></param>
 		private void SavePresentData(long getPlayTime, DropItemData dropItem) {
+			// A spot without a unique ID has no repop slot.
+			if(repopIndex < 0) {
+				return;
+			}
 			ShiningPointRepopData repopData;
 			repopData.getPlayTime	= getPlayTime;
 			repopData.dropItem		= dropItem;
