@@ -222,6 +222,7 @@ namespace Elvezo
                     }
 
                     SoundManager.PlaySE(3, AudioPlayerCri.seCategory.seCategoryMain);
+                    this.state = ResultState.Close;
                     this.Close();
                 }
                 break;
