@@ -28,6 +28,7 @@ namespace Elvezo
         private int resVal2 = -1;
         private int resVal3 = -1;
         private Color? orgColorRes = null;
+        private bool isClosing = false;
 
         //
         // Mono Override
@@ -44,7 +45,7 @@ namespace Elvezo
         {
             // Asking for the state the object is already in does nothing, so an open or close
             // animation that is running is never restarted.
-            if (val && gameObject.activeSelf || !val && !gameObject.activeSelf)
+            if (val && gameObject.activeSelf && !isClosing || !val && !gameObject.activeSelf)
             {
                 return;
             }
@@ -61,11 +62,14 @@ namespace Elvezo
                 // Stops a close that is still running, which would otherwise deactivate the object
                 // after it was reopened.
                 StopAllCoroutines();
+                isClosing = false;
                 StartCoroutine(SetActiveCoroutine(val));
             }
             else
             {
+                StopAllCoroutines();
                 gameObject.SetActive(val);
+                isClosing = false;
             }
         }
 
@@ -193,9 +197,11 @@ namespace Elvezo
             else
             {
                 animator.Play("ui_btl_0004_01_02");
+                isClosing = true;
                 // Deactivation waits until the close animation has finished; deactivating earlier
                 // would cut the animation off.
                 yield return StartCoroutine(animator.WaitForEndOfStateCoroutine());
+                isClosing = false;
                 gameObject.SetActive(false);
             }
         }
