@@ -91,6 +91,7 @@ namespace Elvezo
         Color? orgColorSkill = null;
         Color? orgColorItem = null;
         CanvasGroup canvasGroup = null;
+        bool isClosing = false;
 
         //
         // Mono Override
@@ -141,7 +142,7 @@ namespace Elvezo
 
         public void SetActive(bool active, bool enableAnimation)
         {
-            if (active && gameObject.activeSelf || !active && !gameObject.activeSelf)
+            if (active && gameObject.activeSelf && !isClosing || !active && !gameObject.activeSelf)
             {
                 return;
             }
@@ -154,15 +155,17 @@ namespace Elvezo
                 }
 
                 StopAllCoroutines();
+                isClosing = false;
                 StartCoroutine(SetActiveCoroutine(active));
             }
             else
             {
+                StopAllCoroutines();
+                isClosing = false;
                 gameObject.SetActive(active);
 
-                // With no animation, a hidden menu also gets alpha 0, so it does not flash at its
-                // old opacity when it is turned on again.
-                if (!active)
+                // With no animation, a hidden menu gets alpha 0, so it does not flash at its
+                // old opacity when it is turned on again, and a shown menu gets alpha 1.
                 {
                     if (canvasGroup == null)
                     {
@@ -170,7 +173,7 @@ namespace Elvezo
                     }
                     if (canvasGroup != null)
                     {
-                        canvasGroup.alpha = 0.0f;
+                        canvasGroup.alpha = active ? 1.0f : 0.0f;
                     }
                 }
 
@@ -235,6 +238,10 @@ namespace Elvezo
             }
 
             var target = GetBattleChara(nowPlayerIndex);
+            if (target == null)
+            {
+                return;
+            }
 
             // Skill
             int indexSkill = battleCommandList.FindIndex(x => x.commandType == BATTLE_COMMAND_TYPE.SKILL);
@@ -242,8 +249,7 @@ namespace Elvezo
             {
                 orgColorSkill = battleCommandList[indexSkill].text.color;
             }
-            // Assumes the current player index maps to a live character; a null target would throw
-            // here.
+            // target is not null here; a missing character returned above.
             int skillCount = target.charaParam.commandSkillList.Count - 1;
             // Only a count above one leaves the command enabled, so a single listed skill still
             // greys it out. Paralysis greys it as well.
@@ -396,9 +402,11 @@ namespace Elvezo
             else
             {
                 animator.Play(ANIM_CLOSE);
+                isClosing = true;
                 // Cleanup happens only after the close animation ends, matching the non-animated
                 // path apart from the alpha reset.
                 yield return StartCoroutine(animator.WaitForEndOfStateCoroutine());
+                isClosing = false;
                 gameObject.SetActive(false);
                 goNameLeftCursor.SetActive(false);
                 goNameRightCursor.SetActive(false);
