@@ -257,7 +257,10 @@ namespace Elvezo.Tests
 			Assert.False(seq.IsElvezoSysTypeEnable(ELVEZO_SYSTEM_TYPE.CUT_DAMAGE));
 			Assert.Equal(0.0f, seq.GetElvezoSysValue(ELVEZO_SYSTEM_TYPE.CUT_DAMAGE));
 
-			BattleManager.StartElvezoSystem();
+			// The player presses the system button of the battle window.
+			int frameRate = Application.targetFrameRate;
+			new GameObject("battle window").AddComponent<UiBattleWindow>().OnDecideElvezoSystem();
+			Assert.Equal(frameRate, Application.targetFrameRate);
 			Assert.True(seq.IsElvezoSysTypeEnable(ELVEZO_SYSTEM_TYPE.CUT_DAMAGE));
 			Assert.Equal(50.0f, seq.GetElvezoSysValue(ELVEZO_SYSTEM_TYPE.CUT_DAMAGE));
 			Assert.False(seq.IsElvezoSysTypeEnable(ELVEZO_SYSTEM_TYPE.NOT_DAMAGE));

@@ -618,8 +618,6 @@ namespace Elvezo {
 			}
 
 			EndElvezoSystemInput();
-
-			Application.targetFrameRate = 10;
 		}
 
 		/// <summary>
