@@ -158,9 +158,9 @@ namespace Elvezo
 					tempCount = 0f;
 					isUpdateNewIcon = false;
 
-					// This also runs for non-codex rows and uses whatever codex fields were last
-					// stored.
-					Update_BraveStoryIsNew();
+					// Only codex rows clear the codex flags, using the codex fields last stored.
+					if( type == CampType.Story_S )
+						Update_BraveStoryIsNew();
 				}
 			}
 		}
