@@ -1051,8 +1051,8 @@ namespace Elvezo
             }
 
             // Writes the newly sorted accessory ids into the stored order slot by slot and
-            // zero-fills the rest, so the chosen sort outlives this list. It reads the ACCESSORY
-            // order but writes under currentItemType.
+            // zero-fills the rest, so the chosen sort outlives this list. It reads and writes the
+            // ACCESSORY order.
             var infoList = SaveDataManager.GetSortItemInfo(ITEM_TYPE.ACCESSORY);
             for (int i = 0; i < infoList.Length; i++)
             {
@@ -1065,7 +1065,7 @@ namespace Elvezo
                     infoList[i] = 0;
                 }
             }
-            SaveDataManager.SetSortItemInfo(currentItemType, infoList);
+            SaveDataManager.SetSortItemInfo(ITEM_TYPE.ACCESSORY, infoList);
             Reset_Top(false);
         }
 
@@ -1392,9 +1392,8 @@ namespace Elvezo
             {
                 var materias = ItemManager.HaveMateria();
                 var info = SaveDataManager.GetSortItemInfo(currentItemType);
-                // Same order rebuild as the equip list. The extra break in the clearing pass stops
-                // once i passes the owned count, so slots beyond that are not checked there; the
-                // trim loop further down zeroes them.
+                // Same order rebuild as the equip list. The clearing pass checks every slot, and the
+                // trim loop further down zeroes slots past the owned count.
                 if (info[0] == 0)
                 {
                     var a = 0;
@@ -1426,8 +1425,6 @@ namespace Elvezo
                         {
                             info[i] = 0;
                         }
-                        if (i >= materias.Count)
-                            break;
                     }
                     for (int i = 0; i < materias.Count; i++)
                     {
@@ -3041,9 +3038,8 @@ namespace Elvezo
         }
 
         /// <summary>
-        /// Skills used by more field members come first; among those with equal counts, unused
-        /// skills go last, then by id. A first member id of 0 or below falls back to plain id
-        /// order.
+        /// Skills used by more field members come first, then by id. A first member id of 0 or
+        /// below falls back to plain id order.
         /// </summary>
         public static int CompareByBattleMember(SkillData a, SkillData b)
         {
@@ -3086,7 +3082,7 @@ namespace Elvezo
 
                 if (equipCountA == 0)
                 {
-                    return 1;
+                    return CompareById(a, b);
                 }
                 else if (equipCountB == 0)
                 {
