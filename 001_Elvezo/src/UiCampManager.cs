@@ -778,12 +778,14 @@ namespace Elvezo
 		/// 全てのウィンドウをロックする
 		/// </summary>
 		public static void SetCampAllLock(bool isLock){
+			IsLock = false;
 			foreach(CampType _type in menuWindowDic.Keys){
 				SetCampLock(_type , isLock);
 			}
 
-			// The flag is set after the loop. If the windows were unlocked first, SetCampLock's
-			// own guard would skip every window.
+			// The global flag is cleared before the loop and set after it, because SetCampLock
+			// returns early while IsLock is true; so locking and unlocking all both reach every
+			// window.
 			IsLock = isLock;
 		}
 
