@@ -341,7 +341,10 @@ namespace Elvezo
             // 詳細ウィンドウのセットアップ
             materialList[backUpCurrent].OnSelect(false);
             // This uses shopSpecialWindow, which only Init_ShopSpecial assigns.
-            shopSpecialWindow.SetItemData(materialItemIds[currentIndex]);
+            if (shopSpecialWindow != null)
+            {
+                shopSpecialWindow.SetItemData(materialItemIds[currentIndex]);
+            }
             materialList[currentIndex].OnSelect(true);
 
             // ショップアイテム SE
