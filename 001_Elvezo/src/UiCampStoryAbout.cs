@@ -632,13 +632,9 @@ namespace Elvezo
 							{
 								PresentData presentData = null;
 								ParameterManager.GetPresentData(ec.dropItemId, out presentData);
-								if (presentData == null)
+								// Without drop data every drop slot keeps the placeholder.
+								if (presentData != null)
 								{
-									// Without drop data the method returns early, so the model
-									// load and the stored indices at the end are skipped for this
-									// entry.
-									return;
-								}
 								string text;
 								ParameterManager.GetUIMessageData("NOTE42", out text);
 								// Slot 0 is the first item of table 0, slot 1 the second item of
@@ -824,6 +820,7 @@ namespace Elvezo
 								else
 								{
 									monster_texts[11].text = text;
+								}
 								}
 							}
 						}
@@ -1719,14 +1716,15 @@ namespace Elvezo
 					}
 					break;
 			}
-			// Load failed or the entry has no model name. Input and updates are restored here, but
-			// the loading indicator is not stopped on this path.
+			// Load failed or the entry has no model name. Input and updates are restored here, and
+			// the loading indicator is stopped.
 			if (person_currentModel == null)
 			{
 				if (campStoryWindow)
 				{
 					campStoryWindow.IsUpdate = true;
 				}
+				GuiManager.StopMiniLoad();
 				person_IsModelCreate = false;
 				yield break;
 			}
