@@ -786,10 +786,7 @@ namespace Elvezo
 		{
 			currentWeaponData = _weapon;
 			currentItemData = _item;
-			if(_weapon != null)
-			{
-				currentWeaponInfo = ItemManager.GetItemInfo(_weapon.param.id);
-			}
+			currentWeaponInfo = (_weapon != null) ? ItemManager.GetItemInfo(_weapon.param.id) : null;
 			if(_item != null)
 			{
 				currentItemInfo = ItemManager.GetItemInfo(_item.param.id);
@@ -807,8 +804,8 @@ namespace Elvezo
 					weaponName.text = UiCommon.GetItemFontIcon(_weapon) + _weapon.param.name;
 				}
 				
-				// This uses currentWeaponInfo, which is only set when _weapon is non-null, so the
-				// two stay in step.
+				// currentWeaponInfo is set from _weapon above on every call (null without a
+				// weapon), so the two stay in step.
 				currentPhysicalAttack = (short)(_weapon.param.physicalAttack + currentWeaponInfo.UpPhysicalAttack);
 				currentPhysicalDefense = (short)(_weapon.param.physicalDefense + currentWeaponInfo.UpPhysicalDefense);
 				currentMagicAttack = (short)(_weapon.param.magicAttack + currentWeaponInfo.UpMagicAttack);
@@ -841,7 +838,7 @@ namespace Elvezo
 			if (_item != null) 
 			{
 				//装備可能なら強化時武器ステータス予測
-				if(Common.IsWeaponRainforcement(currentItemData, currentWeaponInfo, out currentWeaponData))
+				if(_weapon != null && Common.IsWeaponRainforcement(currentItemData, currentWeaponInfo, out currentWeaponData))
 				{
 					short[] rain = Common.GetWeaponRainforcementValue(_item, _weapon, currentWeaponInfo);
 					selectPhysicalAttack  = (short)(_weapon.param.physicalAttack + rain[0]);
