@@ -353,7 +353,8 @@ namespace Elvezo
             RESO[]		resos = { RESO.RESO_1080, RESO.RESO_720, RESO.RESO_540, RESO.RESO_1440, RESO.RESO_2160 };
             // A size larger than the display is refused here and falls back to the largest allowed
             // size, which is then written back to GameManager.
-            SetReso( resos[ ( int )GameManager.DisplaySize ], false );
+            reso											= resos[ ( int )GameManager.DisplaySize ];
+            SetReso( reso, false );
 
             // 操作方法
             if ( GameManager.IsKeyboardGuide )
