@@ -190,6 +190,11 @@ namespace Elvezo
                 yield return new WaitForEndOfFrame();
             }
 
+            if (isShowing && !gameObject.activeSelf)
+            {
+                gameObject.SetActive(true);
+            }
+
             if (loadAnime != null)
             {
                 isOpening = true;
