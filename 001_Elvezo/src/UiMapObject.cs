@@ -153,7 +153,19 @@ namespace Elvezo
 
         private IEnumerator DeleteStoryBg()
         {
+            var _closedSpriteName = currentSpriteName;
             yield return new WaitForEndOfFrame();
+
+            // When the window was opened again meanwhile, only a sprite it no longer uses is unloaded.
+            if (isShowing)
+            {
+                if (_closedSpriteName != string.Empty && _closedSpriteName != currentSpriteName)
+                {
+                    UiCommon.UnLoadSprite(_closedSpriteName);
+                }
+                yield break;
+            }
+
             UiCommon.UnLoadSprite("ui_bg_story");
 
             if (currentSpriteName != string.Empty)
