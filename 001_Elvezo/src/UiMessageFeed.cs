@@ -17,6 +17,8 @@ namespace Elvezo
 
 		public bool IsShowing { get; private set; }
 
+		private int showSerial;
+
 
 		private void Awake()
 		{
@@ -33,6 +35,7 @@ namespace Elvezo
 
 		private IEnumerator ShowCoroutine( string msg )
 		{
+			int serial = ++showSerial;
 			IsShowing = true;
 
 			// メッセージタグがあれば変換する
@@ -50,6 +53,11 @@ namespace Elvezo
 			// IsShowing stays true until this animation ends; the owning window polls it to hide
 			// itself.
 			yield return GameManager.StartIE( OtherExtention.UiPlay( this.animator, "ui_sys_0003_01" ) );
+
+			if( serial != showSerial )
+			{
+				yield break;
+			}
 
 			base.gameObject.SetActive( false );
 
