@@ -1203,6 +1203,9 @@ namespace Elvezo
 
             uiNameBox = createdUiObj.gameObject.GetComponent<UiNameBox>();
 
+            // 名前入力ボックス
+            uiNameBox.Initialize(this);
+
             // 作成済みにする
             createdUiObj = null;
 
