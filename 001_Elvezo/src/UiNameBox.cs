@@ -29,6 +29,7 @@ namespace Elvezo
 		string baseName = string.Empty;
 		string defaultName = string.Empty;
 		bool isShowing = false;
+		bool isClosing = false;
 		UiMessageWindow messageWindow = null;
 		CanvasGroup canvasGroup;
 
@@ -56,7 +57,7 @@ namespace Elvezo
 		#region unity method
 
 		void Update () {
-			if (isShowing == false) { return; }
+			if (isShowing == false || isClosing) { return; }
 
 			switch(state) {
 				case STATE.EDIT:
@@ -113,6 +114,7 @@ namespace Elvezo
 		public void Open(string _baseText, uint _textLimit, string _defaultText, TYPE type) {
 			if (isShowing) { return; }
 
+			isClosing = false;
 			inputName = string.Empty;
 			baseName = _baseText;
 			defaultName = _defaultText;
@@ -227,6 +229,7 @@ namespace Elvezo
 		#endregion coroutine
 		#region method
 		void Close() {
+			isClosing = true;
 			SoundManager.PlaySE(3, AudioPlayerCri.seCategory.seCategoryMain);
 			GameManager.StartIE(CloseCoroutine());
 		}
