@@ -295,5 +295,39 @@ namespace Elvezo.Tests
 		}
 
 		#endregion
+
+		[Fact]
+		public void ResultExpReachingLevel99EndsThereEvenWhenLevel99NeedsNoExp()
+		{
+			new CommonTests();
+			ParameterManager.Initialize().MoveNext();
+			var levels = new Dictionary<int, List<CharacterLvParameter>>();
+			for (int id = 1; id <= 7; ++id)
+			{
+				levels.Add(id, new List<CharacterLvParameter> {
+					new CharacterLvParameter { id = id, lv = 98, needExp = 10 },
+					new CharacterLvParameter { id = id, lv = 99, needExp = 0 } });
+			}
+			CommonTests.SetTable("characterLvParameter", levels);
+			CommonTests.CreatePlayers();
+			CharacterParameter chara = ParameterManager.GetCharacterParameter(1);
+			chara.UpdateLevel(98);
+			chara.charaStatus.baseStatus.lv = 98;
+
+			UiResultWindow window = new GameObject("result").AddComponent<UiResultWindow>();
+			UiResultCharacter row = new GameObject("row").AddComponent<UiResultCharacter>();
+			SetField(window, "charaObjects", new UiResultCharacter[] { row, row, row });
+			SetField(window, "totalExp", new float[3]);
+			SetField(row, "expImage", NewUiObject("gauge").AddComponent<Image>());
+			row.Init(window, 0);
+			row.SetParameter(chara);
+			SetField(row, "tempExp", 15f);
+
+			// The old loop never ended here, so it runs apart from the test.
+			System.Threading.Tasks.Task expUpdate = System.Threading.Tasks.Task.Run(() => row.SetAcquisitionExp(UiResultWindow.ResultState.Exp));
+			Assert.True(expUpdate.Wait(3000));
+			Assert.Equal((short)99, chara.charaStatus.baseStatus.lv);
+			Assert.Equal(0, chara.charaStatus.exp);
+		}
 	}
 }

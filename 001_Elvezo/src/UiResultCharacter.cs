@@ -254,8 +254,13 @@ namespace Elvezo
 							if (parameter.charaStatus.baseStatus.lv >= 99)
 							{
 								parameter.charaStatus.baseStatus.lv = 99;
+								parameter.charaStatus.exp = 0;
 							}
 							parameter.UpdateLevel(parameter.charaStatus.baseStatus.lv);
+							if (parameter.charaStatus.baseStatus.lv >= 99)
+							{
+								break;
+							}
 						}
 					}
 
@@ -339,6 +344,10 @@ namespace Elvezo
 					NeedExp = parameter.charaStatus.baseStatus.needExp;
 
 					isLvup = true;
+					if (currentLv >= 99)
+					{
+						break;
+					}
 				}
 
 				// レベルアップしたら
