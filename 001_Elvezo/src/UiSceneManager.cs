@@ -26,7 +26,7 @@ namespace Elvezo {
 			_windowName.Add("UiShopWindow");
 			if (GuiManager.CheckCreateUI(UiShopType.Buy)) { _windowName.Add("UiShopBuyWindow"); }
 			if (GuiManager.CheckCreateUI(UiShopType.Sell)) { _windowName.Add("UiShopSellWindow"); }
-            if (GuiManager.CheckCreateUI(UiShopType.Sell)) { _windowName.Add("UiShopSpecialWindow"); }
+            if (GuiManager.CheckCreateUI(UiShopType.Special)) { _windowName.Add("UiShopSpecialWindow"); }
             _windowName.Add("UiOtherWindow");
 
 			CheckProcessingTime("Scene Load");
