@@ -185,6 +185,9 @@ namespace Elvezo
         /// </summary>
         void Update()
         {
+            // ぼかしの更新
+            Update_Blur();
+
             // ロック中
             if (IsLock)
                 return;
@@ -665,11 +668,12 @@ namespace Elvezo
         public static void SetShopAllLock(bool isLock)
         {
             // 登録されているショップを回してセットしているだけ
+            IsLock = false;
             foreach ( var type in shopWindowDic.Keys)
             {
                 // Each window is locked before IsLock is set, because SetShopLock returns early
-                // once IsLock is true. The same early return also means unlocking all while locked
-                // does not reach the windows.
+                // once IsLock is true. The global lock is cleared first so that unlocking all also
+                // reaches the windows.
                 SetShopLock(type, isLock);
             }
             IsLock = isLock;
