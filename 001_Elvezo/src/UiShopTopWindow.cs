@@ -181,6 +181,8 @@ namespace Elvezo
 			// so they are created at runtime.
 			if( buttons.Length <= 0||null == buttons[ 0 ] )
 			{
+				if( buttons.Length < 5 )
+					buttons = new UiShopTopButton[ 5 ];
 				GameManager.StartIE(CreateUiCoroutine());
 			}
 			else
