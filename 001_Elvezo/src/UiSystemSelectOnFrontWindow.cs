@@ -99,12 +99,13 @@ namespace Elvezo
 
                 if (this.onSelect != null)
                 {
-                    if (this.onSelect(this.buttonIndex == 0))
+                    var select = this.onSelect;
+                    this.onSelect = null;
+
+                    if (select(this.buttonIndex == 0))
                     {
                         this.Close(false);
                     }
-
-                    this.onSelect = null;
                 }
                 else
                 {
@@ -227,9 +228,8 @@ namespace Elvezo
         {
             if (this.isShowing && !this.isClosing)
             {
-                // Closing an earlier dialog ends its pause as well, but the pause was already set
-                // again above, before this close ran, so the game stays paused only until that
-                // close finishes.
+                // Closing an earlier dialog ends its pause as well, so the pause is set again
+                // below once that close finishes.
                 this.Close(false);
             }
 
@@ -237,6 +237,8 @@ namespace Elvezo
             {
                 yield return new WaitForEndOfFrame();
             }
+
+            GameManager.IsPauseGame = true;
 
             if (this.text)
             {
@@ -315,11 +317,11 @@ namespace Elvezo
 
         private IEnumerator CloseCoroutine(bool isCancel)
         {
+            this.isClosing = true;
             while (this.isOpening)
             {
                 yield return new WaitForEndOfFrame();
             }
-            this.isClosing = true;
 
             if (this.animator != null)
             {
