@@ -167,6 +167,9 @@ namespace Elvezo {
 				animator.enabled = true;
 				animator.Play(closeAnimeName);
 				yield return GameManager.StartIE(animator.WaitForEndOfStateCoroutine(closeAnimeName));
+				if (_isShowing) {
+					yield break;
+				}
 				animator.enabled = false;
 			}
 
