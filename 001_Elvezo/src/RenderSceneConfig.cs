@@ -104,7 +104,9 @@ namespace Elvezo
 
 		void OnDestroy()
 		{
-			instance = null;
+			if (instance == this) {
+				instance = null;
+			}
 		}
 	}
 }
