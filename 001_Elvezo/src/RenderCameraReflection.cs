@@ -61,7 +61,7 @@ namespace Elvezo
 
 			// 検索
 			foreach( Renderer renderer in FindObjectsOfType(typeof(Renderer)) ){
-				foreach( Material material in renderer.materials ){
+				foreach( Material material in renderer.sharedMaterials ){
 					// 反射チェック
 					if( ShaderDefine.GetFunction(material, ShaderDefine.Category.Map, 12ul) != 0ul ){
 						targetRenderers.Add(renderer);
