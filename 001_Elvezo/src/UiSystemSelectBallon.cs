@@ -84,15 +84,16 @@ namespace Elvezo
 
                 if (this.onSelect != null)
                 {
-                    // The dialog closes only when the callback returns true. The callback is still
-                    // dropped either way, so a further press closes the dialog without calling
-                    // anything.
-                    if (this.onSelect(this.buttonIndex == 0))
+                    // The dialog closes only when the callback returns true. The callback is
+                    // dropped before it runs, so a further press closes the dialog without calling
+                    // anything, while a callback stored by a follow-up Open is kept.
+                    var select = this.onSelect;
+                    this.onSelect = null;
+
+                    if (select(this.buttonIndex == 0))
                     {
                         this.Close();
                     }
-
-                    this.onSelect = null;
                 }
                 else
                 {
@@ -299,11 +300,11 @@ namespace Elvezo
         private IEnumerator CloseCoroutine()
         {
             // A close requested during opening waits until the open animation is done.
+            this.isClosing = true;
             while (this.isOpening)
             {
                 yield return new WaitForEndOfFrame();
             }
-            this.isClosing = true;
 
             if (this.animator != null)
             {
