@@ -165,5 +165,62 @@ namespace Elvezo.Tests
 			Assert.Equal( 270.0f, shortWay.transform.eulerAngles.y, 1 );
 			Assert.True( longWay.spinning );
 		}
+
+		[Fact]
+		public void WorldMapExitPressedWithTheCampMenuOpenLeavesTheJumpFlagClear()
+		{
+			System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic;
+			typeof( UiCampManager ).GetField( "_isShowing", hidden ).SetValue( null, true );
+			typeof( GuiManager ).GetField( "isShowTelop", hidden ).SetValue( null, true );
+			try
+			{
+				MapJump exit = Create<MapJump>( "exit" );
+				exit.jumpType = MapJumpType.WMAP;
+				exit.StartAction();
+				Assert.False( MapJumpManager.isMapJump );
+			}
+			finally
+			{
+				typeof( UiCampManager ).GetField( "_isShowing", hidden ).SetValue( null, false );
+				typeof( GuiManager ).GetField( "isShowTelop", hidden ).SetValue( null, false );
+			}
+		}
+
+		[Fact]
+		public void MapJumpGroupOfTwoIsPlacedAndReusedOnTheNextPlacement()
+		{
+			MapJumpGroup group = new MapJumpGroup();
+			group.common.id = "MJG_01";
+			MapJumpObjectParams[] jumps = new MapJumpObjectParams[2];
+			jumps[0].id = "MJA_01"; jumps[0].uniqueId = "A"; jumps[0].collisionType = "BOX"; jumps[0].scale = Vector3.one;
+			jumps[1].id = "MJA_02"; jumps[1].uniqueId = "B"; jumps[1].collisionType = "BOX"; jumps[1].scale = Vector3.one;
+			// SceneManager's Start makes the list that MapJump registers in.
+			SceneManager sceneManager = SingletonMonoBehaviour<SceneManager>.Instance;
+			EngineLoop.Step();
+
+			for (int placement = 0; placement < 2; placement++)
+			{
+				bool placed = false;
+				System.Collections.IEnumerator create = ObjectPlacementManager.CreateMapJumpObjectCoroutine( group, jumps, r => placed = r );
+				while (create.MoveNext()) { }
+				Assert.True( placed );
+				Assert.Equal( 2, GameObject.Find( "MJG_01" ).transform.childCount );
+			}
+		}
+
+		[Fact]
+		public void InvisibleNpcWithAUniqueIdIsSetUpUnderThatId()
+		{
+			GameObject go = new GameObject( "9001" );
+			go.AddComponent<NPCControl>();
+			NPCCharacter info = new NPCCharacter();
+			info.model = "None";
+			info.scale = 1f;
+			NPCObjectParams npc = new NPCObjectParams();
+			npc.id = "9001";
+			npc.uniqueId = "npc_01";
+			Assert.NotNull( CharacterCreator.NPCSetup( go, info, ref npc ) );
+			Assert.Equal( "npc_01", go.name );
+		}
 	}
 }
