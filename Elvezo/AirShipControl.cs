@@ -408,7 +408,7 @@ namespace Elvezo
 					{
 						//テンキー左右キー入力されてる
 						CreateMoveVec();
-						Vector3 npsVec3 = new Vector3(transform.forward.x, 0, transform.forward.z);
+						Vector3 flatForward = new Vector3(transform.forward.x, 0, transform.forward.z);
 						RotateUpdate();
 
 						float slopeAngle = Vector3.Angle(moveDirection, transform.forward);
@@ -428,7 +428,7 @@ namespace Elvezo
 						{
 							// 移動ボタンを押したときの加速
 							moveVelocity = moveVelocity <= maxMoveVelocity ? moveVelocity + acceleration : maxMoveVelocity;
-							transform.position += npsVec3 * moveVelocity * Time.deltaTime;
+							transform.position += flatForward * moveVelocity * Time.deltaTime;
 
 							PlaySE(SEType.MOVE);
 						}
@@ -787,11 +787,11 @@ namespace Elvezo
 				if (FieldPartyManager.IsPlayer(ref collide))
 				{
 					//プレイヤーはAirShipに対向してるか
-					Vector3 jsdVec3 = transform.position - FieldPartyManager.Member[0].transform.position;
+					Vector3 leaderToShip = transform.position - FieldPartyManager.Member[0].transform.position;
 
 					// The name telop opens only once per approach, and only when the leader faces
 					// within 90 degrees of the ship.
-					if (!FieldPartyManager.isNearAirShip && Vector3.Angle(jsdVec3, FieldPartyManager.Member[0].transform.forward) <= 90f)
+					if (!FieldPartyManager.isNearAirShip && Vector3.Angle(leaderToShip, FieldPartyManager.Member[0].transform.forward) <= 90f)
 					{
 						FieldPartyManager.isNearAirShip = true;
 

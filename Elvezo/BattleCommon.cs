@@ -2489,7 +2489,7 @@ namespace Elvezo
             float ratio = 1;
             List<float> elementRatios = new List<float>();
             List<float> targetElementResists = new List<float>();
-            bool specialCoralRatio = false;
+            bool isElementBuffCritical = false;
             if ((attackElement & ELEMENT.FIRE) != 0)
             {
                 // The 1.3+ bonus needs the element buff, the same element on the skill, and, when
@@ -2502,8 +2502,8 @@ namespace Elvezo
                 }) && (skillElement & ELEMENT.FIRE) != 0 &&
                  (!useUserElement || useUserElement && (userParam.Element & ELEMENT.FIRE) != 0))
                 {
-                    ratio = ATTACK_ELEMENT_RATIO_BONUS + CalcParameter.CalcElementBonusRatio(userParam, ELEMENT.FIRE, out specialCoralRatio);
-                    if (specialCoralRatio)
+                    ratio = ATTACK_ELEMENT_RATIO_BONUS + CalcParameter.CalcElementBonusRatio(userParam, ELEMENT.FIRE, out isElementBuffCritical);
+                    if (isElementBuffCritical)
                     {
                         ratio *= 1.2f;
                     }
@@ -2524,8 +2524,8 @@ namespace Elvezo
                 }) && (skillElement & ELEMENT.WATER) != 0 &&
                  (!useUserElement || useUserElement && (userParam.Element & ELEMENT.WATER) != 0))
                 {
-                    ratio = ATTACK_ELEMENT_RATIO_BONUS + CalcParameter.CalcElementBonusRatio(userParam, ELEMENT.WATER, out specialCoralRatio);
-                    if (specialCoralRatio)
+                    ratio = ATTACK_ELEMENT_RATIO_BONUS + CalcParameter.CalcElementBonusRatio(userParam, ELEMENT.WATER, out isElementBuffCritical);
+                    if (isElementBuffCritical)
                     {
                         ratio *= 1.2f;
                     }
@@ -2546,8 +2546,8 @@ namespace Elvezo
                 }) && (skillElement & ELEMENT.HOLY) != 0 &&
                  (!useUserElement || useUserElement && (userParam.Element & ELEMENT.HOLY) != 0))
                 {
-                    ratio = ATTACK_ELEMENT_RATIO_BONUS + CalcParameter.CalcElementBonusRatio(userParam, ELEMENT.HOLY, out specialCoralRatio);
-                    if (specialCoralRatio)
+                    ratio = ATTACK_ELEMENT_RATIO_BONUS + CalcParameter.CalcElementBonusRatio(userParam, ELEMENT.HOLY, out isElementBuffCritical);
+                    if (isElementBuffCritical)
                     {
                         ratio *= 1.2f;
                     }
@@ -2568,8 +2568,8 @@ namespace Elvezo
                 }) && (skillElement & ELEMENT.DARK) != 0 &&
                  (!useUserElement || useUserElement && (userParam.Element & ELEMENT.DARK) != 0))
                 {
-                    ratio = ATTACK_ELEMENT_RATIO_BONUS + CalcParameter.CalcElementBonusRatio(userParam, ELEMENT.DARK, out specialCoralRatio);
-                    if (specialCoralRatio)
+                    ratio = ATTACK_ELEMENT_RATIO_BONUS + CalcParameter.CalcElementBonusRatio(userParam, ELEMENT.DARK, out isElementBuffCritical);
+                    if (isElementBuffCritical)
                     {
                         ratio *= 1.2f;
                     }
@@ -2590,8 +2590,8 @@ namespace Elvezo
                 }) && (skillElement & ELEMENT.CHRONO) != 0 &&
                  (!useUserElement || useUserElement && (userParam.Element & ELEMENT.CHRONO) != 0))
                 {
-                    ratio = ATTACK_ELEMENT_RATIO_BONUS + CalcParameter.CalcElementBonusRatio(userParam, ELEMENT.CHRONO, out specialCoralRatio);
-                    if (specialCoralRatio)
+                    ratio = ATTACK_ELEMENT_RATIO_BONUS + CalcParameter.CalcElementBonusRatio(userParam, ELEMENT.CHRONO, out isElementBuffCritical);
+                    if (isElementBuffCritical)
                     {
                         ratio *= 1.2f;
                     }

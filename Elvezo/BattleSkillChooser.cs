@@ -446,7 +446,7 @@ namespace Elvezo
         /// <summary>
         /// 次のスキルを強制実行
         /// </summary>
-        public void Forcite(int count)
+        public void StackRandomNextSkills(int count)
         {
             for (int k = 0; k < count; ++k)
             {

@@ -427,7 +427,7 @@ namespace Elvezo
 			float backOffset = gParam.encountBackDistance;
 			
 			// パーティの左右の距離
-			float distancebook = 2.5f;
+			float sideDistance = 2.5f;
 			
 			// 先頭に配置
 			Vector3 position = battleCenterPos;
@@ -467,16 +467,16 @@ namespace Elvezo
 				position = posList[0];
 				switch (encountDirection) {
 				case DIRECTION.NORTH:
-					position += new Vector3 (distancebook, 0, addDistance);
+					position += new Vector3 (sideDistance, 0, addDistance);
 					break;
 				case DIRECTION.SOUTH:
-					position += new Vector3 (-distancebook, 0, -addDistance);
+					position += new Vector3 (-sideDistance, 0, -addDistance);
 					break;
 				case DIRECTION.EAST:
-					position += new Vector3 (addDistance, 0, -distancebook);
+					position += new Vector3 (addDistance, 0, -sideDistance);
 					break;
 				case DIRECTION.WEST:					
-					position += new Vector3 (-addDistance, 0, distancebook);
+					position += new Vector3 (-addDistance, 0, sideDistance);
 					break;
 				default:
 					break;
@@ -498,16 +498,16 @@ namespace Elvezo
 				position = posList[0];
 				switch (encountDirection) {
 				case DIRECTION.NORTH:
-					position += new Vector3 (-distancebook, 0, addDistance);
+					position += new Vector3 (-sideDistance, 0, addDistance);
 					break;
 				case DIRECTION.SOUTH:
-					position += new Vector3 (distancebook, 0, -addDistance);
+					position += new Vector3 (sideDistance, 0, -addDistance);
 					break;
 				case DIRECTION.EAST:
-					position += new Vector3 (addDistance, 0, distancebook);
+					position += new Vector3 (addDistance, 0, sideDistance);
 					break;
 				case DIRECTION.WEST:
-					position += new Vector3 (-addDistance, 0, -distancebook);
+					position += new Vector3 (-addDistance, 0, -sideDistance);
 					break;
 				default:
 					break;

@@ -942,8 +942,8 @@ namespace Elvezo
 				else
 				{
 					// Files are read from StreamingAssets/x86_64 under the given relative path.
-					string morph = "file:///" + Application.streamingAssetsPath + "/x86_64/" + filePath;
-					WWW www = new WWW(morph);
+					string fileUrl = "file:///" + Application.streamingAssetsPath + "/x86_64/" + filePath;
+					WWW www = new WWW(fileUrl);
 					yield return www;
 
 					//---Error Check
@@ -1196,8 +1196,8 @@ namespace Elvezo
 			{
 				if (bFound == false)
 				{
-					string morph = "file:///" + Application.streamingAssetsPath + "/x86_64/" + filePath;
-					WWW www = new WWW(morph);
+					string fileUrl = "file:///" + Application.streamingAssetsPath + "/x86_64/" + filePath;
+					WWW www = new WWW(fileUrl);
 					yield return www;
 
 					//---Error Check

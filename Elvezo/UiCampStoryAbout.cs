@@ -1580,8 +1580,8 @@ namespace Elvezo
 				// last page.
 				location_item_Objects[i].SetActive(false);
 			}
-			string sss;
-			ParameterManager.GetUIMessageData("NOTE41", out sss);
+			string unknownItemText;
+			ParameterManager.GetUIMessageData("NOTE41", out unknownItemText);
 			int num = 0;
 			// Counts collected items over the whole list, not just the visible page, so the "got /
 			// total" figure stays the same while paging.
@@ -1617,7 +1617,7 @@ namespace Elvezo
 					else
 					{
 						location_item_Objects[i].SetCheckMark(false);
-						location_item_Objects[i].SetText(sss);
+						location_item_Objects[i].SetText(unknownItemText);
 					}
 					location_item_Objects[i].SetActive(true);
 				}

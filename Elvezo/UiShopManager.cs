@@ -726,7 +726,7 @@ namespace Elvezo
                 if (_data.type != _type.ToITEM_TYPE()) { continue; }
                 // ステータス画面と合わせる処理を行う
                 List<HaveItemInfo> _list = new List<HaveItemInfo>();
-                bool _isN2 = false;
+                bool _isAlreadyOwned = false;
                 switch (_data.type)
                 {
                     // Weapons that any character can already equip from the inventory are skipped,
@@ -743,17 +743,17 @@ namespace Elvezo
                             {
                                 if (_data.param.id == _list[k].itemId)
                                 {
-                                    _isN2 = true;
+                                    _isAlreadyOwned = true;
                                     break;
                                 }
                             }
-                            if (_isN2)
+                            if (_isAlreadyOwned)
                             {
                                 break;
                             }
                         }
                         // 該当があった場合次の処理へ
-                        if (_isN2)
+                        if (_isAlreadyOwned)
                         {
                             continue;
                         }
@@ -766,12 +766,12 @@ namespace Elvezo
                         {
                             if (_data.param.id == _list[j].itemId)
                             {
-                                _isN2 = true;
+                                _isAlreadyOwned = true;
                                 break;
                             }
                         }
                         // 該当があった場合次の処理へ
-                        if (_isN2)
+                        if (_isAlreadyOwned)
                         {
                             continue;
                         }
