@@ -84,19 +84,19 @@ namespace Elvezo
 			//1行づつ
 			else
 			{
-				bool isTest								= false;
+				bool foundNewline								= false;
 				strBuilder.Length 						= 0;
 				strBuilder.Capacity 					= fullText.Length;
 				for(int i = 0; i < fullText.Length; i++)
 				{
-					isTest								= false;
+					foundNewline								= false;
 					for(int j = i; j < fullText.Length; j++)
 					{
 						if(fullText.Substring(j, 1) != "\n")
 						{strBuilder.Append(fullText.Substring(j, 1));}
 						else
 						{
-							isTest						= true;
+							foundNewline						= true;
 							strBuilder.Append(fullText.Substring(j, 1));
 							// The outer loop continues after the newline, so each step adds one
 							// line including its "\n".
@@ -105,7 +105,7 @@ namespace Elvezo
 						}
 					}
 					// The last line has no newline, so this ends the outer loop after showing it.
-					if(isTest == false)
+					if(foundNewline == false)
 					{i = fullText.Length;}
 					SetText(strBuilder.ToString() );
 					if(EventManager.IsSkipMsg == false && betweenTimeOneByOne > 0.0f) 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using SSP = Elvezo.RenderGlobalParameter;
+using RenderGP = Elvezo.RenderGlobalParameter;
 
 namespace Elvezo
 {
@@ -183,8 +183,8 @@ namespace Elvezo
         public void UpdateParameter()
         {
             SnowManager.AreaEmissionRate = SnowEmissionRate;
-            SSP.SetParameterFloat( SSP.ID._gParticleDofLength , ParticleDofLength );
-            SSP.SetParameterVector4( SSP.ID._gPostCcGamma , new Vector4( PostCcGammaR , PostCcGammaG , PostCcGammaB , 1.0f ) );
+            RenderGP.SetParameterFloat( RenderGP.ID._gParticleDofLength , ParticleDofLength );
+            RenderGP.SetParameterVector4( RenderGP.ID._gPostCcGamma , new Vector4( PostCcGammaR , PostCcGammaG , PostCcGammaB , 1.0f ) );
             ccContrast.Value = PostCcContrast;
             ccBrightness.Value = PostCcBrightness;
             ccBlend.SrcColor = PostCcBlendColor;
@@ -192,7 +192,7 @@ namespace Elvezo
             ColorCorrectionManager.SetAreaFilter( 1 , ccBrightness );
             ColorCorrectionManager.SetAreaFilter( 2 , ccBlend );
             ColorCorrectionManager.Update();
-            SSP.SetParameterMatrix( SSP.ID._gPostCcMatrix , ColorCorrectionManager.ColorMatrix );
+            RenderGP.SetParameterMatrix( RenderGP.ID._gPostCcMatrix , ColorCorrectionManager.ColorMatrix );
 
             // Unity's built-in fog is kept off, because fog comes only from the global shader
             // parameters.

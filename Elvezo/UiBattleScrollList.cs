@@ -100,7 +100,7 @@ namespace Elvezo
         /// 行動QTE対応で行動スクロールするために追加
         /// 記憶位置が配列外ならリセットする。
         /// </summary>
-        private void IsOutRangeSkillList(BattleCharacter chara) {
+        private void ResetSkillScrollIfOutOfRange(BattleCharacter chara) {
             // The remembered skill position can point past the end of a shorter list, for example
             // after the skill set has changed. It is reset here so the cursor does not land
             // outside the grid.
@@ -110,7 +110,7 @@ namespace Elvezo
                 chara.charaParam.ResetActionScroolPosition();
             }
         }
-        private void IsOutRangeItemList() {
+        private void ResetItemScrollIfOutOfRange() {
             int x = BattleUiSaveCursor.nowItemScroolX;
             int y = BattleUiSaveCursor.nowItemScroolY;
             if (y < 0 || y >= activeItemList.Count || x < 0 || x >= activeItemList[y].Count) {
@@ -423,14 +423,14 @@ namespace Elvezo
                     BattleCharacter battleChara = BattleManager.BattleCharaList[playerIndex];
                     // Must run before the remembered values are read, so an out-of-range position
                     // is reset first.
-                    IsOutRangeSkillList(battleChara);
+                    ResetSkillScrollIfOutOfRange(battleChara);
                     this.nowScrollX = battleChara.charaParam.NowActionScroolX;
                     this.nowScrollY = battleChara.charaParam.NowActionScroolY;
                     SetCursorPosOnScrollList(this.nowScrollX, this.nowScrollY);
                 }
                 else if (listType == LIST_TYPE.ITEM) {
                     // アイテム用
-                    IsOutRangeItemList();
+                    ResetItemScrollIfOutOfRange();
                     this.nowScrollX = BattleUiSaveCursor.nowItemScroolX;
                     this.nowScrollY = BattleUiSaveCursor.nowItemScroolY;
                     SetCursorPosOnScrollList(this.nowScrollX, this.nowScrollY);
