@@ -392,8 +392,7 @@ namespace Elvezo
 
 		private static Vector3 GetDirectionXZ( Vector3 from, float x, float z )
 		{
-			Vector3 direction = new Vector3( x - from.x, 0.0f, z - from.z );
-			return direction.normalized;
+			return new Vector3( x - from.x, 0.0f, z - from.z ).normalized;
 		}
 
 		/// <summary>

@@ -923,7 +923,7 @@ namespace Elvezo
 			{
 				return false;
 			}
-			drop.getNum = (ushort)Mathf.Max( 1, (int)lotItem.getNum );
+			drop.getNum = (ushort)Mathf.Max( 1, lotItem.getNum );
 			drop.isRareDrop = isRare;
 			result.Add( drop );
 			return true;

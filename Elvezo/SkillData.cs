@@ -202,8 +202,7 @@ namespace Elvezo
 		{
 			get
 			{
-				List<BattleCollisionData> cols = GetCollisionDataList();
-				return cols.FindIndex(x => x.manageParamList != null && x.IsAttackCollision) >= 0;
+				return GetCollisionDataList().FindIndex(x => x.manageParamList != null && x.IsAttackCollision) >= 0;
 			}
 		}
 
@@ -214,8 +213,7 @@ namespace Elvezo
 		{
 			get
 			{
-				List<BattleCollisionData> cols = GetCollisionDataList();
-				return cols.FindIndex(x => x.manageParamList != null && x.IsHealCollision) >= 0;
+				return GetCollisionDataList().FindIndex(x => x.manageParamList != null && x.IsHealCollision) >= 0;
 			}
 		}
 
@@ -226,8 +224,7 @@ namespace Elvezo
 		{
 			get
 			{
-				List<BattleCollisionData> cols = GetCollisionDataList();
-				return cols.FindIndex(x => x.HasSelectElement) >= 0;
+				return GetCollisionDataList().FindIndex(x => x.HasSelectElement) >= 0;
 			}
 		}
 
