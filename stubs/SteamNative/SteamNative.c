@@ -1,5 +1,5 @@
 /*
- * Stand-in for the native Steam client library "SteamNative" that 002_Steam/src/SteamManaged.cs
+ * Stand-in for the native Steam client library "SteamNative" that Steam/SteamManaged.cs
  * calls through DllImport. It holds exactly the functions imported there.
  *
  * The program counts as launched by the client (no restart needed), the client and its user

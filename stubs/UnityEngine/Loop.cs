@@ -48,8 +48,7 @@ namespace UnityEngine
                 if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed)
                 {
                     mb.started = true;
-                    object result = Send(mb, "Start");
-                    IEnumerator routine = result as IEnumerator;
+                    IEnumerator routine = Send(mb, "Start") as IEnumerator;
                     if (routine != null) mb.StartCoroutine(routine);
                 }
             }

@@ -455,7 +455,7 @@ namespace UnityEngine
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            if ((object)p == (object)parentTransform) return;
+            if ((object)p == parentTransform) return;
             for (Transform t = p; (object)t != null; t = t.parentTransform)
             {
                 if ((object)t == this) throw new InvalidOperationException("A transform cannot be parented to itself or its child.");

@@ -423,9 +423,9 @@ namespace UnityEngine
         internal static Vector3 ClosestOnSegment(Vector3 a, Vector3 b, Vector3 p)
         {
             Vector3 ab = b - a;
-            float len = ab.sqrMagnitude;
-            if (len < 1e-12f) return a;
-            return a + ab * Mathf.Clamp01(Vector3.Dot(p - a, ab) / len);
+            float sqrLength = ab.sqrMagnitude;
+            if (sqrLength < 1e-12f) return a;
+            return a + ab * Mathf.Clamp01(Vector3.Dot(p - a, ab) / sqrLength);
         }
 
         internal static bool RayCapsule(Vector3 origin, Vector3 dir, Vector3 a, Vector3 b, float r, out float distance, out Vector3 normal)

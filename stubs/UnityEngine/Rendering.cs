@@ -327,7 +327,7 @@ namespace UnityEngine
         public Color GetColor(int nameID)
         {
             object v;
-            return properties.TryGetValue(nameID, out v) && v is Color ? (Color)v : new Color(0f, 0f, 0f, 0f);
+            return properties.TryGetValue(nameID, out v) && v is Color ? (Color)v : Color.clear;
         }
 
         // Shader tags live in the shader source, which the stand-in does not read: the default comes back.
@@ -396,7 +396,7 @@ namespace UnityEngine
                 if (black == null)
                 {
                     black = new Texture2D(4, 4, TextureFormat.RGBA32, false);
-                    for (int i = 0; i < black.pixels.Length; i++) black.pixels[i] = new Color(0f, 0f, 0f, 0f);
+                    for (int i = 0; i < black.pixels.Length; i++) black.pixels[i] = Color.clear;
                 }
                 return black;
             }
