@@ -77,14 +77,14 @@ namespace Elvezo.Tests
 			return info;
 		}
 
-		/// <summary>
-		/// Starts the sequence as BattleActionControl does and tells when it has ended.
-		/// </summary>
 		private sealed class Run
 		{
 			public bool done;
 		}
 
+		/// <summary>
+		/// Starts the sequence as BattleActionControl does and tells when it has ended.
+		/// </summary>
 		private static Run Start(BattleActionSequence seq, ActionInfo info)
 		{
 			Run run = new Run();

@@ -264,7 +264,7 @@ namespace Elvezo.Tests
 			UiFadeInOut fade = go.AddComponent<UiFadeInOut>();
 			fade.Initialize();
 
-			fade.StartCoroutine(fade.ColorAlphaFadeCoroutine(0.3f, new Color(0f, 0f, 0f, 0f), 1));
+			fade.StartCoroutine(fade.ColorAlphaFadeCoroutine(0.3f, Color.clear, 1));
 			for (int i = 0; i < 2; i++) EngineLoop.Step();
 			Assert.True(fade.fading);
 			Assert.InRange(group.alpha, 0.01f, 0.99f);
@@ -286,7 +286,7 @@ namespace Elvezo.Tests
 			fade.StartCoroutine(fade.FadeOutCoroutine(0.1f, Color.white));
 			for (int i = 0; i < 30; i++) EngineLoop.Step();
 			Assert.True(fade.BlackOut);
-			Assert.Equal(new Color(1f, 1f, 1f, 1f), image.color);
+			Assert.Equal(Color.white, image.color);
 
 			fade.StartCoroutine(fade.FadeInCoroutine(0.1f));
 			for (int i = 0; i < 30; i++) EngineLoop.Step();
@@ -323,7 +323,7 @@ namespace Elvezo.Tests
 			row.SetParameter(chara);
 			SetField(row, "tempExp", 15f);
 
-			// The old loop never ended here, so it runs apart from the test.
+			// Runs apart from the test with a time limit, so a loop that never ends fails it.
 			System.Threading.Tasks.Task expUpdate = System.Threading.Tasks.Task.Run(() => row.SetAcquisitionExp(UiResultWindow.ResultState.Exp));
 			Assert.True(expUpdate.Wait(3000));
 			Assert.Equal((short)99, chara.charaStatus.baseStatus.lv);
