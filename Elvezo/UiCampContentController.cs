@@ -3080,15 +3080,6 @@ namespace Elvezo
                     return -1;
                 }
 
-                if (equipCountA == 0)
-                {
-                    return CompareById(a, b);
-                }
-                else if (equipCountB == 0)
-                {
-                    return -1;
-                }
-
                 return CompareById(a, b);
             }
         }
