@@ -245,15 +245,12 @@ namespace Elvezo
         /// ゆっくりと表示をオフ、表示をオンにすることで見えないギミックを擬似的に作る
         /// </summary>
         public IEnumerator FadeGimmick(float fadeTime) {
-            // The double flip leaves isOn unchanged if a fade is already running; otherwise it
-            // ends up toggled.
-            isOn = !isOn;
-
             var colorChanger = gameObject.GetComponent<CharacterColorChanger>();
             if (colorChanger == null) {
                 colorChanger = gameObject.AddComponent<CharacterColorChanger>();
             }
 
+            // A call while a fade is still running leaves isOn unchanged; otherwise it toggles.
             if (colorChanger.alphaFading) {
                 yield break;
             }

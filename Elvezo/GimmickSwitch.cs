@@ -81,6 +81,11 @@ public class GimmickSwitch : BaseGimmickObject {
 	protected override void Start ()
 	{
 		base.Start();
+		// The id must have at least three underscore-separated parts, or indexing the third part
+		// throws. The type is read before the isOn branch below compares it.
+		string[] _split = gimmickParam.id.Split('_');
+		switchType = (SWITCH_TYPE)Common.IntTryParse(_split[2]);
+
 		if(isOn) {
 			// レバーの場合
 			if(gimmickParam.reactionType == GIMMICK_REACTION_NUM_TYPE.ONCE)
@@ -98,12 +103,6 @@ public class GimmickSwitch : BaseGimmickObject {
 				ChangeGimmickTrigger(GIMMICK_TRIGGER.STANDBY);
 			}
 		}
-
-		// The id must have at least three underscore-separated parts, or indexing the third part
-		// throws. The switch type is only set here, after the isOn branch above has already
-		// compared it, so at that point it is still the default value 0.
-		string[] _split = gimmickParam.id.Split('_');
-		switchType = (SWITCH_TYPE)Common.IntTryParse(_split[2]);
 
 
 	}

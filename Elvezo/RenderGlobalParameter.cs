@@ -296,8 +296,8 @@ namespace Elvezo
 			if(self != null)
 			{
 				// A newer instance replaces the older one. The whole GameObject of the previous
-				// instance is destroyed, and its OnDestroy leaves self alone because self already
-				// points here.
+				// instance is destroyed, and its OnDestroy leaves self and the overlay alone because
+				// self already points here.
 				Destroy(self.gameObject);
 			}
 			self = this;
@@ -472,12 +472,11 @@ namespace Elvezo
 		protected override void OnDestroy()
 		{
 			base.OnDestroy();
-			// Clears the overlay keywords and texture on every destroy, including when this is a
-			// duplicate being destroyed in Awake. At that point self already points to the newer
-			// instance.
-			DisableScreenOverlay();
+			// Only the current instance clears the overlay keywords and texture. An older one
+			// destroyed from a newer Awake leaves what the newer one has set.
 			if(self == this)
 			{
+				DisableScreenOverlay();
 				self = null;
 			}
 		}

@@ -251,8 +251,8 @@ namespace Elvezo
             }
             // target is not null here; a missing character returned above.
             int skillCount = target.charaParam.commandSkillList.Count - 1;
-            // Only a count above one leaves the command enabled, so a single listed skill still
-            // greys it out. Paralysis greys it as well.
+            // Entry 0 is the normal attack, so the command greys out when nothing else is listed,
+            // as the skill menu refuses to open then. Paralysis greys it as well.
             if (skillCount <= 0 || target.IsDebuff(DEBUFF_TYPE.PARALYSIS))
             {
                 battleCommandList[indexSkill].text.color = UiCommon.color_Gray;

@@ -1009,7 +1009,7 @@ namespace Elvezo
         /// Creates each balloon from its resource in a fixed order, collecting each one through
         /// createdUiObj. The field is cleared before every creation so that a null after the yield
         /// means that creation failed. On any failure the coroutine stops with createdUi still
-        /// false. This path never creates the English balloons.
+        /// false.
         /// </summary>
         private IEnumerator CreateUiCoroutine()
         {
@@ -1058,6 +1058,39 @@ namespace Elvezo
             uiMsgBalloonNoFace.Init(this);
 
             // 作成済みにする
+            createdUiObj = null;
+
+            // English balloons, so that either language finds its balloons
+            yield return GameManager.StartIE(CreateUiObjFromResCoroutine(
+                                                                    "ui_bal_0001_en",
+                                                                    parentName,
+                                                                    null,
+                                                                    true,
+                                                                    UI_ROOT_TYPE.FRONT));
+
+            if (createdUiObj == null)
+            {
+                yield break;
+            }
+
+            uiMsgBalloon_en = createdUiObj.gameObject.GetComponent<UiMessageBalloon>();
+            uiMsgBalloon_en.Init(this);
+            createdUiObj = null;
+
+            yield return GameManager.StartIE(CreateUiObjFromResCoroutine(
+                                                                    "ui_bal_0002_en",
+                                                                    parentName,
+                                                                    null,
+                                                                    true,
+                                                                    UI_ROOT_TYPE.FRONT));
+
+            if (createdUiObj == null)
+            {
+                yield break;
+            }
+
+            uiMsgBalloonNoFace_en = createdUiObj.gameObject.GetComponent<UiMessageBalloon>();
+            uiMsgBalloonNoFace_en.Init(this);
             createdUiObj = null;
 
 

@@ -206,10 +206,10 @@ namespace Elvezo
             if ((bool)this.uiMsgWin) { this.uiMsgWin.gameObject.SetActive(true); }
             this.gameObject.SetActive(true);
 
-            GameManager.StartIE(this.OpenCoroutine(_seId));
-            // This is set after the coroutine starts. If the coroutine ends in the same call,
-            // because there is no open animation, the flag is left true.
+            // Set before the coroutine starts, which clears it at once when there is no open
+            // animation.
             this.isOpening = true;
+            GameManager.StartIE(this.OpenCoroutine(_seId));
 
             this.IsShowing = true;
         }

@@ -218,5 +218,23 @@ namespace Elvezo.Tests
 			Assert.False( setUp.MoveNext() );
 			Assert.Null( GameObjectCacheManager.ScoopShiningPoint() );
 		}
+
+		[Fact]
+		public void NewRenderParameterKeepsItsOverlayWhenTheOldOneIsDestroyed()
+		{
+			new GameObject( "old" ).AddComponent<RenderGlobalParameter>();
+			GameObject go = new GameObject( "new" );
+			go.SetActive( false );
+			RenderGlobalParameter current = go.AddComponent<RenderGlobalParameter>();
+			current.ScreenOverlayMode = RenderGlobalParameter.ScreenOverlayKind.Additive;
+			current.ScreenOverlayTexture = new Texture2D( 4, 4, TextureFormat.RGBA32, false );
+			go.SetActive( true );
+
+			// The old one is destroyed at the end of the frame.
+			EngineLoop.Step();
+			EngineLoop.Step();
+			Assert.Same( current, RenderGlobalParameter.Instance );
+			Assert.True( Shader.IsKeywordEnabled( "GLOBAL_SO_MODE_ADDITIVE" ) );
+		}
 	}
 }

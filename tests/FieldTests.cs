@@ -222,5 +222,55 @@ namespace Elvezo.Tests
 			Assert.NotNull( CharacterCreator.NPCSetup( go, info, ref npc ) );
 			Assert.Equal( "npc_01", go.name );
 		}
+
+		// A gimmick as its prefab brings it: the parameters are in place before it wakes.
+		private static T CreateGimmick<T>( string id, Action<GimmickParameter> setUp ) where T : BaseGimmickObject
+		{
+			GameObject go = new GameObject( id );
+			go.SetActive( false );
+			go.AddComponent<Animator>();
+			go.AddComponent<BoxCollider>();
+			T gimmick = go.AddComponent<T>();
+			gimmick.gimmickParam = new GimmickParameter();
+			gimmick.gimmickParam.id = id;
+			setUp( gimmick.gimmickParam );
+			go.SetActive( true );
+			EngineLoop.Step();
+			return gimmick;
+		}
+
+		[Fact]
+		public void FadeGimmickTogglesVisibilityAndIgnoresACallWhileFading()
+		{
+			BaseGimmickObject gimmick = CreateGimmick<BaseGimmickObject>( "GMK_01", p => { } );
+			gimmick.StartCoroutine( gimmick.FadeGimmick( 0.5f ) );
+			gimmick.StartCoroutine( gimmick.FadeGimmick( 0.5f ) );
+			for (int i = 0; i < 60; i++) EngineLoop.Step();
+
+			CharacterColorChanger changer = gimmick.GetComponent<CharacterColorChanger>();
+			Assert.Equal( 0.0f, changer.alpha );
+			Assert.False( gimmick.GetComponent<BoxCollider>().enabled );
+
+			gimmick.StartCoroutine( gimmick.FadeGimmick( 0.5f ) );
+			for (int i = 0; i < 60; i++) EngineLoop.Step();
+			Assert.Equal( 1.0f, changer.alpha );
+			Assert.True( gimmick.GetComponent<BoxCollider>().enabled );
+		}
+
+		[Fact]
+		public void LeverSavedOnStaysOnWhenTheMapLoads()
+		{
+			// An empty save state over empty master tables.
+			new CommonTests();
+			BaseObjectManager.Initialize();
+			EventManager.SetEventFlag( 7, true, EVENT_FLAG_INDEX.GIMMICK );
+			// The third part of the id, 1, makes it a lever.
+			GimmickSwitch lever = CreateGimmick<GimmickSwitch>( "GMK_SW_1", p =>
+			{
+				p.uniqueId = "LEVER_7";
+				p.reactionType = GIMMICK_REACTION_NUM_TYPE.MULTIPLE;
+			} );
+			Assert.True( lever.animator.GetCurrentAnimatorStateInfo( 0 ).IsName( "mg_swtc_common_on" ) );
+		}
 	}
 }

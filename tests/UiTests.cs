@@ -329,5 +329,44 @@ namespace Elvezo.Tests
 			Assert.Equal((short)99, chara.charaStatus.baseStatus.lv);
 			Assert.Equal(0, chara.charaStatus.exp);
 		}
+
+		[Fact]
+		public void ChoiceWithoutAnOpenAnimationTakesTheCursorAtOnce()
+		{
+			InputManager.ResetPadSetting();
+			GameObject go = NewUiObject("ui_bal_0003");
+			go.SetActive(false);
+			UiSelectBalloon balloon = go.AddComponent<UiSelectBalloon>();
+			// The rows and the empty open animation name, as the prefab serializes them.
+			Type itemType = typeof(UiSelectBalloon).GetNestedType("SelectItem", System.Reflection.BindingFlags.NonPublic);
+			Array items = Array.CreateInstance(itemType, 2);
+			for (int i = 0; i < 2; i++)
+			{
+				object item = Activator.CreateInstance(itemType);
+				itemType.GetField("transRoot").SetValue(item, NewUiObject("row" + i).GetComponent<RectTransform>());
+				itemType.GetField("txtAnswer").SetValue(item, NewUiObject("answer" + i).AddComponent<Text>());
+				itemType.GetField("imgSelectCursor").SetValue(item, NewUiObject("cursor" + i).AddComponent<Image>());
+				items.SetValue(item, i);
+			}
+			SetField(balloon, "selectItemArr", items);
+			SetField(balloon, "openAnimeName", string.Empty);
+			go.SetActive(true);
+
+			List<TalkInfo> answers = new List<TalkInfo>();
+			for (int i = 0; i < 2; i++)
+			{
+				TalkInfo answer = new TalkInfo();
+				answer.message = new string[] { "answer" + i };
+				answers.Add(answer);
+			}
+			UiMessageWindow.SelectTalkInfo info = new UiMessageWindow.SelectTalkInfo();
+			info.numMax = 2;
+			balloon.ShowSelectMessage(answers, ref info, 0);
+
+			Input.SetAxis("PadVertical", 1f);
+			EngineLoop.Step();
+			EngineLoop.Step();
+			Assert.Equal(1, balloon.SelectTalkResult);
+		}
 	}
 }

@@ -261,6 +261,7 @@ namespace UnityEngine
 
         public static void EnableKeyword(string keyword) { globalKeywords.Add(keyword); }
         public static void DisableKeyword(string keyword) { globalKeywords.Remove(keyword); }
+        public static bool IsKeywordEnabled(string keyword) { return globalKeywords.Contains(keyword); }
         public static void SetGlobalColor(int nameID, Color value) { globals[nameID] = value; }
         public static void SetGlobalFloat(int nameID, float value) { globals[nameID] = value; }
         public static void SetGlobalInt(int nameID, int value) { globals[nameID] = (float)value; }
